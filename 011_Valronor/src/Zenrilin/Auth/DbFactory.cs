@@ -1,0 +1,12 @@
+using Valronor.Zenrilin.Auth;
+
+namespace Zenrilin.Auth
+{
+    public static class DbFactory
+    {
+        public static IZenrilinUserRepository GetZenrilinUserRepositoryInstance()
+        {
+            return new SQLiteZenrilinUserRepository();
+        }
+    }
+}
