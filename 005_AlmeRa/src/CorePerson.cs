@@ -23,7 +23,7 @@ namespace AlmeRa
 
         /// <summary>
         /// One entry per finger, keyed by finger ID; a duplicate finger ID makes Add throw. Fingers
-        /// with any exception other than N get an empty path, e.g. finger 3 of person P gives
+        /// with any exception other than NONE get an empty path, e.g. finger 3 of person P gives
         /// base\P\3.tpt.
         /// </summary>
         public Dictionary<FINGERID, string> GetPathsToTemplates()
@@ -32,7 +32,7 @@ namespace AlmeRa
 
             foreach (Finger finger in Fingers)
             {
-                if (finger.FingerException == FingerException.N)
+                if (finger.FingerException == FingerException.NONE)
                     pathsToTemplates.Add(finger.FingerID, String.Format("{0}\\{1}\\{2}.tpt", ZenrilinConfiguration.ZenrilinCoreBasePath, PersonID, ((int)finger.FingerID).ToString()));
                 else pathsToTemplates.Add(finger.FingerID, "");
             }

@@ -1,3 +1,4 @@
+using System.Configuration;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -9,7 +10,8 @@ namespace AlmeRa
         public static void Send(int portNumber, string message)
         {
             UdpClient udpClient = new UdpClient();
-            IPEndPoint endPoint = new IPEndPoint(IPAddress.Broadcast, portNumber);
+            string address = ConfigurationManager.AppSettings["UDPBroadcastAddress"];
+            IPEndPoint endPoint = new IPEndPoint(string.IsNullOrEmpty(address) ? IPAddress.Broadcast : IPAddress.Parse(address), portNumber);
             byte[] sendBytes = Encoding.ASCII.GetBytes(message);
             udpClient.Send(sendBytes, sendBytes.Length, endPoint);
             udpClient.Close();

@@ -146,7 +146,7 @@ namespace Valronor.Zenrilin.Auth
 
                         int userExists = Convert.ToInt32(cmd.ExecuteScalar());
 
-                        return userExists == 1 ? ZenrilinAuthReturnCodes.USER_EXISTS : ZenrilinAuthReturnCodes.USER_NOT_FOUND;
+                        return userExists == 1 ? ZenrilinAuthReturnCodes.OK : ZenrilinAuthReturnCodes.USER_NOT_FOUND;
                     }
 
                 }
@@ -167,7 +167,7 @@ namespace Valronor.Zenrilin.Auth
 
             var userExists = this.CheckIfUserExistsOnZenrilinAuth(personID);
 
-            if (userExists != ZenrilinAuthReturnCodes.USER_EXISTS)
+            if (userExists != ZenrilinAuthReturnCodes.OK)
             {
                 return userExists;
 
@@ -236,7 +236,7 @@ namespace Valronor.Zenrilin.Auth
             {
                 var exists = this.CheckIfUserExistsOnZenrilinCore(user.PersonID);
 
-                if (exists != ZenrilinAuthReturnCodes.USER_EXISTS)
+                if (exists != ZenrilinAuthReturnCodes.OK)
                 {
                     return exists;
                 }
@@ -314,7 +314,7 @@ namespace Valronor.Zenrilin.Auth
         {
             var exists = this.CheckIfUserExistsOnZenrilinAuth(personID);
 
-            if (exists != ZenrilinAuthReturnCodes.USER_EXISTS)
+            if (exists != ZenrilinAuthReturnCodes.OK)
             {
                 return exists;
             }
@@ -360,7 +360,7 @@ namespace Valronor.Zenrilin.Auth
 
             var exists = this.CheckIfUserExistsOnZenrilinAuth(user.PersonID);
 
-            if(exists != ZenrilinAuthReturnCodes.USER_EXISTS)
+            if(exists != ZenrilinAuthReturnCodes.OK)
             {
                 return exists;
             }
@@ -420,7 +420,7 @@ namespace Valronor.Zenrilin.Auth
         {
             var exists = this.CheckIfUserExistsOnZenrilinAuth(personID);
 
-            if(exists != ZenrilinAuthReturnCodes.USER_EXISTS)
+            if(exists != ZenrilinAuthReturnCodes.OK)
             {
                 return exists;
             }
@@ -473,7 +473,7 @@ namespace Valronor.Zenrilin.Auth
 
                         int userExists = Convert.ToInt32(cmd.ExecuteScalar());
 
-                        return userExists == 1 ? ZenrilinAuthReturnCodes.USER_EXISTS : ZenrilinAuthReturnCodes.USER_NOT_FOUND;
+                        return userExists == 1 ? ZenrilinAuthReturnCodes.OK : ZenrilinAuthReturnCodes.USER_NOT_FOUND;
                     }
 
                 }
@@ -510,7 +510,7 @@ namespace Valronor.Zenrilin.Auth
                                 var passwordHash = reader["Password"].ToString();
                                 var salt = reader["Salt"].ToString();
 
-                                return ValidatePassword(passwordHash, salt, password) ? ZenrilinAuthReturnCodes.OK : ZenrilinAuthReturnCodes.WRONG_PASSWORD;
+                                return ValidatePassword(passwordHash, salt, password) ? ZenrilinAuthReturnCodes.OK : ZenrilinAuthReturnCodes.INVALID_PASSWORD;
 
                             }
 

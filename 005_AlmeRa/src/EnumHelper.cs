@@ -3,7 +3,7 @@ using System.Linq;
 using System.Reflection;
 using System.ComponentModel;
 
-namespace Valronor.Zenrilin.Auth
+namespace AlmeRa
 {
     public static class EnumHelper
     {
