@@ -6,51 +6,6 @@ using Valronor.Zenrilin.ZenrilinAuthServiceReference;
 
 namespace Valronor.Zenrilin
 {
-    public interface IZenrilinCoreAPI
-    {
-        [OperationContract]
-        ClientConfiguration LoadConfiguration();
-
-        [OperationContract]
-        ServerConfiguration LoadServerConfiguration();
-
-        [OperationContract]
-        AlmeRa.JALVIBEXResponse SetConfiguration(string sessionKey, ClientConfiguration clientConfiguration, ServerConfiguration serverConfiguration);
-
-        [OperationContract]
-        AlmeRa.ZenrilinAuthResponse CreateSessionLocally(string personID, string password);
-
-        [OperationContract]
-        AlmeRa.ZenrilinAuthResponse Authenticate(AlmeRa.ZenrilinAuthRequest request);
-
-        [OperationContract]
-        AlmeRa.JALVIBEXResponseBase EndSession(string sessionKey);
-
-        [OperationContract]
-        AlmeRa.JALVIBEXResponse CanPerformEnroll(AlmeRa.ZenrilinPrivilegedRequest request);
-
-        [OperationContract]
-        AlmeRa.JALVIBEXResponse EnrollPerson(AlmeRa.ZenrilinPrivilegedRequest request);
-
-        [OperationContract]
-        AlmeRa.JALVIBEXResponse Search(AlmeRa.ZenrilinSearchRequest request);
-
-        [OperationContract]
-        AlmeRa.JALVIBEXResponse DeletePerson(AlmeRa.ZenrilinPrivilegedRequest request);
-
-        [OperationContract]
-        AlmeRa.JALVIBEXResponse UserExists(string personID);
-
-        [OperationContract]
-        LicensingStatus GetLicensingStatus();
-
-        [OperationContract]
-        AlmeRa.JALVIBEXInfoResponse GetAllRegisteredUsers(int startIndex, int length);
-
-        [OperationContract]
-        bool IsAlive();
-    }
-
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall, ConcurrencyMode = ConcurrencyMode.Multiple)]
     public class ZenrilinCoreAPI : IZenrilinCoreAPI
     {

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Reflection;
 using AlmeRa;
+using ServerModel;
 
 namespace Valronor.Zenrilin
 {

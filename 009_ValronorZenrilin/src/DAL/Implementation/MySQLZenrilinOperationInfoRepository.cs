@@ -248,16 +248,16 @@ namespace Valronor.Zenrilin.DAL.Implementation
                     // Columns f1 to f5 hold right-hand fingers R1 to R5 and f6 to f10 hold
                     // left-hand L1 to L5. LoadConfiguration reads them back in the same order, so
                     // both mappings must change together.
-                    command.Parameters.AddWithValue("@f1", (config.MandatoryFingers.Contains(FINGERID.R1)?1:0));
-                    command.Parameters.AddWithValue("@f2", (config.MandatoryFingers.Contains(FINGERID.R2) ? 1 : 0));
-                    command.Parameters.AddWithValue("@f3", (config.MandatoryFingers.Contains(FINGERID.R3) ? 1 : 0));
-                    command.Parameters.AddWithValue("@f4", (config.MandatoryFingers.Contains(FINGERID.R4) ? 1 : 0));
-                    command.Parameters.AddWithValue("@f5", (config.MandatoryFingers.Contains(FINGERID.R5) ? 1 : 0));
-                    command.Parameters.AddWithValue("@f6", (config.MandatoryFingers.Contains(FINGERID.L1) ? 1 : 0));
-                    command.Parameters.AddWithValue("@f7", (config.MandatoryFingers.Contains(FINGERID.L2) ? 1 : 0));
-                    command.Parameters.AddWithValue("@f8", (config.MandatoryFingers.Contains(FINGERID.L3) ? 1 : 0));
-                    command.Parameters.AddWithValue("@f9", (config.MandatoryFingers.Contains(FINGERID.L4) ? 1 : 0));
-                    command.Parameters.AddWithValue("@f10", (config.MandatoryFingers.Contains(FINGERID.L5) ? 1 : 0));
+                    command.Parameters.AddWithValue("@f1", (config.MandatoryFingers.Contains(FINGERID.RIGHT_THUMB)?1:0));
+                    command.Parameters.AddWithValue("@f2", (config.MandatoryFingers.Contains(FINGERID.RIGHT_INDEX) ? 1 : 0));
+                    command.Parameters.AddWithValue("@f3", (config.MandatoryFingers.Contains(FINGERID.RIGHT_MIDDLE) ? 1 : 0));
+                    command.Parameters.AddWithValue("@f4", (config.MandatoryFingers.Contains(FINGERID.RIGHT_RING) ? 1 : 0));
+                    command.Parameters.AddWithValue("@f5", (config.MandatoryFingers.Contains(FINGERID.RIGHT_LITTLE) ? 1 : 0));
+                    command.Parameters.AddWithValue("@f6", (config.MandatoryFingers.Contains(FINGERID.LEFT_THUMB) ? 1 : 0));
+                    command.Parameters.AddWithValue("@f7", (config.MandatoryFingers.Contains(FINGERID.LEFT_INDEX) ? 1 : 0));
+                    command.Parameters.AddWithValue("@f8", (config.MandatoryFingers.Contains(FINGERID.LEFT_MIDDLE) ? 1 : 0));
+                    command.Parameters.AddWithValue("@f9", (config.MandatoryFingers.Contains(FINGERID.LEFT_RING) ? 1 : 0));
+                    command.Parameters.AddWithValue("@f10", (config.MandatoryFingers.Contains(FINGERID.LEFT_LITTLE) ? 1 : 0));
                     command.Parameters.AddWithValue("@authentication_type", (int)config.AuthenticationType);
                     command.Parameters.AddWithValue("@max", config.NumberOfAttemptsToReachQuality);
                     
@@ -304,43 +304,43 @@ namespace Valronor.Zenrilin.DAL.Implementation
                         // null.
                         if ((bool)dataReader["f1"])
                         {
-                            fingers.Add(FINGERID.R1);
+                            fingers.Add(FINGERID.RIGHT_THUMB);
                         }
                         if ((bool)dataReader["f2"])
                         {
-                            fingers.Add(FINGERID.R2);
+                            fingers.Add(FINGERID.RIGHT_INDEX);
                         }
                         if ((bool)dataReader["f3"])
                         {
-                            fingers.Add(FINGERID.R3);
+                            fingers.Add(FINGERID.RIGHT_MIDDLE);
                         }
                         if ((bool)dataReader["f4"])
                         {
-                            fingers.Add(FINGERID.R4);
+                            fingers.Add(FINGERID.RIGHT_RING);
                         }
                         if ((bool)dataReader["f5"])
                         {
-                            fingers.Add(FINGERID.R5);
+                            fingers.Add(FINGERID.RIGHT_LITTLE);
                         }
                         if ((bool)dataReader["f6"])
                         {
-                            fingers.Add(FINGERID.L1);
+                            fingers.Add(FINGERID.LEFT_THUMB);
                         }
                         if ((bool)dataReader["f7"])
                         {
-                            fingers.Add(FINGERID.L2);
+                            fingers.Add(FINGERID.LEFT_INDEX);
                         }
                         if ((bool)dataReader["f8"])
                         {
-                            fingers.Add(FINGERID.L3);
+                            fingers.Add(FINGERID.LEFT_MIDDLE);
                         }
                         if ((bool)dataReader["f9"])
                         {
-                            fingers.Add(FINGERID.L4);
+                            fingers.Add(FINGERID.LEFT_RING);
                         }
                         if ((bool)dataReader["f10"])
                         {
-                            fingers.Add(FINGERID.L5);
+                            fingers.Add(FINGERID.LEFT_LITTLE);
                         }
                         int max = Convert.ToInt32(dataReader["maxNumberOfAttemptsToReachQuality"]);
                         ClientConfiguration config = new ClientConfiguration() { AuthenticationType = type, MandatoryFingers = fingers, NumberOfAttemptsToReachQuality = max };

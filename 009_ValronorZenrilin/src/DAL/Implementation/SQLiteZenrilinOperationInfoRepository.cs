@@ -236,16 +236,16 @@ namespace Valronor.Zenrilin.DAL.Implementation
                         // The columns f1 to f10 map in order to the left index, middle, ring,
                         // pinky and thumb, then the right index, middle, ring, pinky and thumb,
                         // and LoadConfiguration must use the same order.
-                        cmd.Parameters.AddWithValue("@f1", (config.MandatoryFingers.Contains(FINGERID.LeftIndex)) ? 1 : 0);
-                        cmd.Parameters.AddWithValue("@f2", (config.MandatoryFingers.Contains(FINGERID.LeftMiddle)) ? 1 : 0);
-                        cmd.Parameters.AddWithValue("@f3", (config.MandatoryFingers.Contains(FINGERID.LeftRing)) ? 1 : 0);
-                        cmd.Parameters.AddWithValue("@f4", (config.MandatoryFingers.Contains(FINGERID.LeftPinky)) ? 1 : 0);
-                        cmd.Parameters.AddWithValue("@f5", (config.MandatoryFingers.Contains(FINGERID.LeftThumb)) ? 1 : 0);
-                        cmd.Parameters.AddWithValue("@f6", (config.MandatoryFingers.Contains(FINGERID.RightIndex)) ? 1 : 0);
-                        cmd.Parameters.AddWithValue("@f7", (config.MandatoryFingers.Contains(FINGERID.RightMiddle)) ? 1 : 0);
-                        cmd.Parameters.AddWithValue("@f8", (config.MandatoryFingers.Contains(FINGERID.RightRing)) ? 1 : 0);
-                        cmd.Parameters.AddWithValue("@f9", (config.MandatoryFingers.Contains(FINGERID.RightPinky)) ? 1 : 0);
-                        cmd.Parameters.AddWithValue("@f10", (config.MandatoryFingers.Contains(FINGERID.RightThumb)) ? 1 : 0);
+                        cmd.Parameters.AddWithValue("@f1", (config.MandatoryFingers.Contains(FINGERID.LEFT_INDEX)) ? 1 : 0);
+                        cmd.Parameters.AddWithValue("@f2", (config.MandatoryFingers.Contains(FINGERID.LEFT_MIDDLE)) ? 1 : 0);
+                        cmd.Parameters.AddWithValue("@f3", (config.MandatoryFingers.Contains(FINGERID.LEFT_RING)) ? 1 : 0);
+                        cmd.Parameters.AddWithValue("@f4", (config.MandatoryFingers.Contains(FINGERID.LEFT_LITTLE)) ? 1 : 0);
+                        cmd.Parameters.AddWithValue("@f5", (config.MandatoryFingers.Contains(FINGERID.LEFT_THUMB)) ? 1 : 0);
+                        cmd.Parameters.AddWithValue("@f6", (config.MandatoryFingers.Contains(FINGERID.RIGHT_INDEX)) ? 1 : 0);
+                        cmd.Parameters.AddWithValue("@f7", (config.MandatoryFingers.Contains(FINGERID.RIGHT_MIDDLE)) ? 1 : 0);
+                        cmd.Parameters.AddWithValue("@f8", (config.MandatoryFingers.Contains(FINGERID.RIGHT_RING)) ? 1 : 0);
+                        cmd.Parameters.AddWithValue("@f9", (config.MandatoryFingers.Contains(FINGERID.RIGHT_LITTLE)) ? 1 : 0);
+                        cmd.Parameters.AddWithValue("@f10", (config.MandatoryFingers.Contains(FINGERID.RIGHT_THUMB)) ? 1 : 0);
                         cmd.Parameters.AddWithValue("@authentication_type", (int)config.AuthenticationType);
                         cmd.Parameters.AddWithValue("@max", config.NumberOfAttemptsToReachQuality);
                         cmd.ExecuteNonQuery();
@@ -288,52 +288,52 @@ namespace Valronor.Zenrilin.DAL.Implementation
                                 // Load Mandatory fingers issue
                                 if (Convert.ToInt32(reader["f1"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.LeftIndex);
+                                    mandatoryFIngersList.Add(FINGERID.LEFT_INDEX);
                                 }
 
                                 if (Convert.ToInt32(reader["f2"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.LeftMiddle);
+                                    mandatoryFIngersList.Add(FINGERID.LEFT_MIDDLE);
                                 }
 
                                 if (Convert.ToInt32(reader["f3"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.LeftRing);
+                                    mandatoryFIngersList.Add(FINGERID.LEFT_RING);
                                 }
 
                                 if (Convert.ToInt32(reader["f4"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.LeftPinky);
+                                    mandatoryFIngersList.Add(FINGERID.LEFT_LITTLE);
                                 }
 
                                 if (Convert.ToInt32(reader["f5"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.LeftThumb);
+                                    mandatoryFIngersList.Add(FINGERID.LEFT_THUMB);
                                 }
 
                                 if (Convert.ToInt32(reader["f6"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.RightIndex);
+                                    mandatoryFIngersList.Add(FINGERID.RIGHT_INDEX);
                                 }
 
                                 if (Convert.ToInt32(reader["f7"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.RightMiddle);
+                                    mandatoryFIngersList.Add(FINGERID.RIGHT_MIDDLE);
                                 }
 
                                 if (Convert.ToInt32(reader["f8"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.RightRing);
+                                    mandatoryFIngersList.Add(FINGERID.RIGHT_RING);
                                 }
 
                                 if (Convert.ToInt32(reader["f9"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.RightPinky);
+                                    mandatoryFIngersList.Add(FINGERID.RIGHT_LITTLE);
                                 }
 
                                 if (Convert.ToInt32(reader["f10"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.RightThumb);
+                                    mandatoryFIngersList.Add(FINGERID.RIGHT_THUMB);
                                 }
 
                                 int maxNumberOfAttemptsToReachQuality = Convert.ToInt32(reader["maxNumberOfAttemptsToReachQuality"]);
