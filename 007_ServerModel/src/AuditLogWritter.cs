@@ -68,9 +68,7 @@ namespace ServerModel
 
         public static void LogPasswordChange(string adminID, string affectedUserID, string date)
         {
-            // This records ActionType.CHANGED_ROLE with null old and new values, so a reader can
-            // tell such rows apart only by those null values.
-            AuditLog log = new AuditLog(adminID, ActionType.CHANGED_ROLE, affectedUserID,null,null,date);
+            AuditLog log = new AuditLog(adminID, ActionType.CHANGED_PASSWORD, affectedUserID,null,null,date);
             IAuditLogRepository auditLogRepo = DbFactory.GetAuditLogRepositoryInstance();
             auditLogRepo.AddLog(log);
         }

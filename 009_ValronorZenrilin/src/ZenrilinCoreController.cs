@@ -145,7 +145,15 @@ namespace Valronor.Zenrilin
             if (response.ReturnCode != JALVIBEXReturnCodes.OK)
                 return response;
 
-            CorePerson person = request.CorePerson;
+            return StorePerson(request.CorePerson, adminID);
+        }
+
+        /// <summary>
+        /// Enrolment behind CanPerformEnroll's checks: the encrypted templates and the images at
+        /// the person's paths, the rows, the matching cache and the audit row.
+        /// </summary>
+        internal JALVIBEXResponse StorePerson(CorePerson person, string adminID)
+        {
             ICorePersonRepository repo = DbFactory.GetCorePersonRepositoryInstance();
             bool isUpdate = repo.CheckIfIDExists(person.PersonID);
 
@@ -184,14 +192,22 @@ namespace Valronor.Zenrilin
             if (!RegisterClientMachine(request.ClientMachine))
                 return new JALVIBEXResponse { ReturnCode = JALVIBEXReturnCodes.NOT_ALLOWED, Message = "Client machine not registered" };
 
-            List<byte[]> templates = GetTemplates(request.CorePerson);
-            string personID = String.IsNullOrEmpty(request.CorePerson.PersonID)
-                ? new ZenrilinMatching().Search(templates)
-                : VerifyPerson(request.CorePerson.PersonID, templates);
-
+            string personID = FindPerson(request.CorePerson);
             if (personID == null)
                 return new JALVIBEXResponse { ReturnCode = JALVIBEXReturnCodes.NOT_FOUND };
             return new JALVIBEXResponse { ReturnCode = JALVIBEXReturnCodes.OK, PersonID = personID };
+        }
+
+        /// <summary>
+        /// Identifies the person's templates among everyone enrolled, or verifies them against the
+        /// person's own when a PersonID is given: the ID found, or null.
+        /// </summary>
+        internal string FindPerson(CorePerson person)
+        {
+            List<byte[]> templates = GetTemplates(person);
+            return String.IsNullOrEmpty(person.PersonID)
+                ? new ZenrilinMatching().Search(templates)
+                : VerifyPerson(person.PersonID, templates);
         }
 
         public JALVIBEXResponse ProcessDeleteRequest(ZenrilinPrivilegedRequest request)

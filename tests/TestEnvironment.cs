@@ -1,0 +1,60 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Security.Tests
+{
+    /// <summary>
+    /// Runs the built programs as the README does: from each part's bin/Debug under mono.
+    /// </summary>
+    static class TestEnvironment
+    {
+        public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", ".."));
+
+        public static string ProgramPath(string part, string exe)
+        {
+            return Path.Combine(Root, part, "bin", "Debug", exe);
+        }
+
+        public static Process Start(string part, string exe)
+        {
+            var info = new ProcessStartInfo("mono", "\"" + ProgramPath(part, exe) + "\"")
+            {
+                WorkingDirectory = Path.GetDirectoryName(ProgramPath(part, exe)),
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            return Process.Start(info);
+        }
+
+        /// <summary>Creates the core database afresh with CallaRex and returns what it printed.</summary>
+        public static string CreateDatabase()
+        {
+            Directory.CreateDirectory("/usr/share/Valronor/Zenrilin/Data");
+            using (Process callaRex = Start("002_CallaRex", "CallaRex.exe"))
+            {
+                string output = callaRex.StandardOutput.ReadToEnd();
+                Assert.True(callaRex.WaitForExit(60000));
+                return output;
+            }
+        }
+
+        static Process zenrilin;
+
+        /// <summary>Starts the Zenrilin server once for the whole run, on a fresh database.</summary>
+        public static void StartZenrilin()
+        {
+            if (zenrilin != null)
+                return;
+            CreateDatabase();
+            zenrilin = Start("009_ValronorZenrilin", "Valronor.Zenrilin.exe");
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => zenrilin.Kill();
+            Assert.Equal("Zenrilin is running.", zenrilin.StandardOutput.ReadLine());
+        }
+    }
+}
