@@ -4,14 +4,11 @@ using System;
 
 namespace GriauleFingerprintLibrary.Events
 {
-    public enum StatusEventType { SENSOR_PLUG, SENSOR_UNPLUG }
-
     public enum FingerEventType { FINGER_DOWN, FINGER_UP }
 
     public class StatusEventArgs : EventArgs
     {
         public string Source { get; set; }
-        public StatusEventType StatusEventType { get; set; }
     }
 
     public class FingerEventArgs : EventArgs
