@@ -229,7 +229,7 @@ namespace AlmeRa
             {
                 string ssl = (string)registryKey.GetValue("ZenrilinSSL");
                 zbi.IsSSL = (ssl == "TRUE" ? true : false);
-                zbi.Hostname = (string)registryKey.GetValue("ZenrilinServerHostname");
+                zbi.Hostname = (string)registryKey.GetValue("ZenrilinServerHostname", zbi.Hostname);
 
                 return zbi;
             }
