@@ -28,11 +28,11 @@ namespace BFSGUI
         /// </summary>
         private void SetRadioButton()
         {
-            rbNone.IsChecked = (exception == AlmeRa.FingerException.None) ? true : false;
-            rbAmputaded.IsChecked = (exception == AlmeRa.FingerException.Amputaded) ? true : false;
-            rbScar.IsChecked = (exception == AlmeRa.FingerException.Scar) ? true : false;
-            rbBadQuality.IsChecked = (exception == AlmeRa.FingerException.BadQuality) ? true : false;
-            rbUnavailable.IsChecked = (exception == AlmeRa.FingerException.Unavailable) ? true : false;
+            rbNone.IsChecked = (exception == AlmeRa.FingerException.NONE) ? true : false;
+            rbAmputaded.IsChecked = (exception == AlmeRa.FingerException.AMPUTADED) ? true : false;
+            rbScar.IsChecked = (exception == AlmeRa.FingerException.SCAR) ? true : false;
+            rbBadQuality.IsChecked = (exception == AlmeRa.FingerException.BAD_FINGER) ? true : false;
+            rbUnavailable.IsChecked = (exception == AlmeRa.FingerException.UNAVAILABLE) ? true : false;
         }
 
         /// <summary>
@@ -44,23 +44,23 @@ namespace BFSGUI
             // is the enum's default.
             if (rbNone.IsChecked == true)
             {
-                exception = AlmeRa.FingerException.None;
+                exception = AlmeRa.FingerException.NONE;
             }
             else if (rbAmputaded.IsChecked == true)
             {
-                exception = AlmeRa.FingerException.Amputaded;
+                exception = AlmeRa.FingerException.AMPUTADED;
             }
             else if (rbScar.IsChecked == true)
             {
-                exception = AlmeRa.FingerException.Scar;
+                exception = AlmeRa.FingerException.SCAR;
             }
             else if (rbBadQuality.IsChecked == true)
             {
-                exception = AlmeRa.FingerException.BadQuality;
+                exception = AlmeRa.FingerException.BAD_FINGER;
             }
             else if (rbUnavailable.IsChecked == true)
             {
-                exception = AlmeRa.FingerException.Unavailable;
+                exception = AlmeRa.FingerException.UNAVAILABLE;
             }
 
             // The page acts on the choice before this window closes. The caller's ShowDialog

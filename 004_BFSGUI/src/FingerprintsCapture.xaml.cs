@@ -228,7 +228,7 @@ namespace BFSGUI
                 // Once every mandatory finger is in, later captures are chosen by the operator
                 // instead of following the sequence.
                 ManualModeOn = true;
-                Hands.SelectedFinger = SelectableHands.FINGERID.DEFAULT;
+                Hands.SelectedFinger = SelectableHands.FINGERID.UNKNOWN;
             }
             else
             {
@@ -242,7 +242,7 @@ namespace BFSGUI
                 }
                 else
                 {
-                    Hands.SelectedFinger = SelectableHands.FINGERID.DEFAULT;
+                    Hands.SelectedFinger = SelectableHands.FINGERID.UNKNOWN;
                 }
             }
         }
@@ -258,7 +258,7 @@ namespace BFSGUI
             brdAttempts.Visibility = System.Windows.Visibility.Visible;
             switch (status)
             {
-                case AlmeRa.ProcessStatus.Finished:
+                case AlmeRa.ProcessStatus.PROCESSING_IMAGE:
                     lbFP.Text = "Processing... Remove your finger";
                     break;
             }
@@ -294,14 +294,14 @@ namespace BFSGUI
             ((MainWindow)App.Current.MainWindow).Dispatcher.Invoke((Action)(() =>
             {
                 pbFingerprint.Source = ImageTypesConverter.ToBitmapImage(ImageTypesConverter.ToImage(imageBuffer));
-                // Relies on the enum order. With status true, values up to BadEndOfCapture accept
+                // Relies on the enum order. With status true, values up to SUFFICIENT accept
                 // the finger and higher values are handled like a Manual press. With status false,
                 // the image is an intermediate one and counts as another attempt.
-                if (status == true && quality <= AlmeRa.FingerQuality.BadEndOfCapture)
+                if (status == true && quality <= AlmeRa.FingerQuality.SUFFICIENT)
                 {
                     ProcessFingerCaptureFinished((FINGERID)Hands.SelectedFinger);
                 }
-                else if (status == true && quality > AlmeRa.FingerQuality.BadEndOfCapture)
+                else if (status == true && quality > AlmeRa.FingerQuality.SUFFICIENT)
                 {
                     // Raising Click runs btManual_Click just as a press would: the capture is
                     // cancelled and manual mode is turned on.
@@ -311,7 +311,7 @@ namespace BFSGUI
                 {
                     currentCapture++;
                     // The finger argument is not read when repeat is true.
-                    ShowRectangleMessage(FINGERID.DEFAULT, true);
+                    ShowRectangleMessage(FINGERID.UNKNOWN, true);
                 }
             }));
 
@@ -330,7 +330,7 @@ namespace BFSGUI
                 // moving on.
                 ManualModeOn = true;
                 ClearUIAfterCaptureFinished();
-                Hands.SelectedFinger = SelectableHands.FINGERID.DEFAULT;
+                Hands.SelectedFinger = SelectableHands.FINGERID.UNKNOWN;
             }));
         }
 
@@ -414,7 +414,7 @@ namespace BFSGUI
         private void btManual_Click(object sender, RoutedEventArgs e)
         {
             Hands.IsClickOnFingersEnabled = true;
-            Hands.SelectedFinger = SelectableHands.FINGERID.DEFAULT;
+            Hands.SelectedFinger = SelectableHands.FINGERID.UNKNOWN;
             lbFlowInstruction.Content = "Select a finger to start capturing";
             btManual.Visibility = System.Windows.Visibility.Hidden;
             btException.Visibility = System.Windows.Visibility.Hidden;
@@ -430,8 +430,8 @@ namespace BFSGUI
         {
             FINGERID currentFinger = (FINGERID)Hands.SelectedFinger;
             // Any real exception records it and counts the finger as finished, which can enable
-            // Submit. None returns the finger to the uncaptured state and deletes its data.
-            if (fingerException != FingerException.None)
+            // Submit. NONE returns the finger to the uncaptured state and deletes its data.
+            if (fingerException != FingerException.NONE)
             {
                 ((MainWindow)App.Current.MainWindow).SetException(currentFinger, fingerException);
                 ProcessFingerCaptureFinished(currentFinger);
@@ -442,7 +442,7 @@ namespace BFSGUI
                 // Submit is re-evaluated because removing a mandatory finger can make the set
                 // incomplete again.
                 btSubmit.IsEnabled = CheckIfMandatoriesAreCaptured();
-                Hands.SelectedFinger = SelectableHands.FINGERID.DEFAULT;
+                Hands.SelectedFinger = SelectableHands.FINGERID.UNKNOWN;
                 ((MainWindow)App.Current.MainWindow).DeleteFinger(currentFinger);
             }
         }

@@ -59,14 +59,14 @@ namespace BFSGUI
         #region Controls Methods
 
         /// <summary>
-        /// Only OPERATION_FINISHED changes the prompt; every other status leaves the current text
+        /// Only PROCESSING_IMAGE changes the prompt; every other status leaves the current text
         /// as it is.
         /// </summary>
         private void ShowStatusMessage(ProcessStatus status)
         {
             switch (status)
             {
-                case ProcessStatus.OPERATION_FINISHED:
+                case ProcessStatus.PROCESSING_IMAGE:
                     this.lbPlaceFinger.Content = "Processing... Remove your finger";
                     break;
             }
