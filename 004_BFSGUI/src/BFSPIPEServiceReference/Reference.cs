@@ -42,4 +42,41 @@ namespace BFSGUI.BFSPIPEServiceReference {
         [System.ServiceModel.OperationContractAttribute(IsOneWay=true, Action="http://tempuri.org/IBFSClientPIPE/UpdateStatus")]
         void UpdateStatus(AlmeRa.ProcessStatus status);
     }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class JALVIBEXClientPIPEClient : System.ServiceModel.DuplexClientBase<BFSGUI.BFSPIPEServiceReference.IBFSClientPIPE>, BFSGUI.BFSPIPEServiceReference.IBFSClientPIPE {
+        
+        public JALVIBEXClientPIPEClient(System.ServiceModel.InstanceContext callbackInstance) : 
+                base(callbackInstance) {
+        }
+        
+        public int StartCapture(AlmeRa.FINGERID fingerID) {
+            return base.Channel.StartCapture(fingerID);
+        }
+        
+        public int StopCapture() {
+            return base.Channel.StopCapture();
+        }
+        
+        public void SetException(AlmeRa.FINGERID fingerID, AlmeRa.FingerException fingerException) {
+            base.Channel.SetException(fingerID, fingerException);
+        }
+        
+        public void DeleteFinger(AlmeRa.FINGERID fingerID) {
+            base.Channel.DeleteFinger(fingerID);
+        }
+        
+        public void CancelOperation() {
+            base.Channel.CancelOperation();
+        }
+        
+        public void Process() {
+            base.Channel.Process();
+        }
+        
+        public AlmeRa.FINGERID[] GetMandatoryFingers() {
+            return base.Channel.GetMandatoryFingers();
+        }
+    }
 }
