@@ -51,6 +51,10 @@ namespace BFSGUI.BFSPIPEServiceReference {
                 base(callbackInstance) {
         }
         
+        public JALVIBEXClientPIPEClient(System.ServiceModel.InstanceContext callbackInstance, System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
+                base(callbackInstance, binding, remoteAddress) {
+        }
+        
         public int StartCapture(AlmeRa.FINGERID fingerID) {
             return base.Channel.StartCapture(fingerID);
         }
