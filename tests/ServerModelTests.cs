@@ -36,6 +36,11 @@ namespace Security.Tests
             }
         }
 
+        public static ActionType[] AuditedActions()
+        {
+            return Query("SELECT ActionType FROM audit_log ORDER BY idaudit_log").Select(r => (ActionType)Convert.ToInt32(r[0])).ToArray();
+        }
+
         [Fact]
         public void CallaRexCreatesEveryTableAndStartsAfreshOnASecondRun()
         {

@@ -52,8 +52,10 @@ namespace Security.Tests
             if (zenrilin != null)
                 return;
             CreateDatabase();
+            AlmeRa.RegistryEndpointOperations.SetZenrilinConnectionInformation(new AlmeRa.ZenrilinConnectionInformation { Hostname = "localhost", IsSSL = false });
             zenrilin = Start("009_ValronorZenrilin", "Valronor.Zenrilin.exe");
             AppDomain.CurrentDomain.ProcessExit += (s, e) => zenrilin.Kill();
+            AppDomain.CurrentDomain.DomainUnload += (s, e) => zenrilin.Kill();
             Assert.Equal("Zenrilin is running.", zenrilin.StandardOutput.ReadLine());
         }
     }

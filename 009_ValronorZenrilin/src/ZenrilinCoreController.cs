@@ -157,7 +157,7 @@ namespace Valronor.Zenrilin
             ICorePersonRepository repo = DbFactory.GetCorePersonRepositoryInstance();
             bool isUpdate = repo.CheckIfIDExists(person.PersonID);
 
-            Directory.CreateDirectory(String.Format("{0}\\{1}", ZenrilinConfiguration.ZenrilinCoreBasePath, person.PersonID));
+            Directory.CreateDirectory(PersonFolder(person.PersonID));
             Dictionary<FINGERID, string> templatePaths = person.GetPathsToTemplates();
             Dictionary<FINGERID, List<string>> imagePaths = person.GetPathsToImages();
             List<byte[]> templates = new List<byte[]>();
@@ -224,7 +224,7 @@ namespace Valronor.Zenrilin
             if (!repo.DeletePerson(personID))
                 return new JALVIBEXResponse { ReturnCode = JALVIBEXReturnCodes.INTERNAL_ERROR, PersonID = personID };
 
-            string personPath = String.Format("{0}\\{1}", ZenrilinConfiguration.ZenrilinCoreBasePath, personID);
+            string personPath = PersonFolder(personID);
             if (Directory.Exists(personPath))
                 Directory.Delete(personPath, true);
             ZenrilinMatching.RemovePerson(personID);
@@ -337,7 +337,15 @@ namespace Valronor.Zenrilin
             return new ZenrilinAuthResponse { ReturnCode = JALVIBEXReturnCodes.OK, SessionKey = session.SessionID };
         }
 
-        private static List<byte[]> GetTemplates(CorePerson person)
+        /// <summary>
+        /// The folder of CorePerson's template and image paths, with this system's separator.
+        /// </summary>
+        private static string PersonFolder(string personID)
+        {
+            return String.Format("{0}\\{1}", ZenrilinConfiguration.ZenrilinCoreBasePath, personID).Replace('\\', Path.DirectorySeparatorChar);
+        }
+
+                private static List<byte[]> GetTemplates(CorePerson person)
         {
             return person.Fingers.Where(x => x.Template != null).Select(x => x.Template).ToList();
         }

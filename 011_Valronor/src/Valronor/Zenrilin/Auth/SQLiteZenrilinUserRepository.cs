@@ -436,7 +436,7 @@ namespace Valronor.Zenrilin.Auth
                     using (SQLiteCommand cmd = this.con.CreateCommand())
                     {
                         cmd.CommandText = "UPDATE users SET Password = @Password, Salt = @Salt WHERE PersonID=@personID";
-                        cmd.Parameters.AddWithValue("@PersonID", personID);
+                        cmd.Parameters.AddWithValue("@personID", personID);
                         cmd.Parameters.AddWithValue("@Password", directPassword);
                         cmd.Parameters.AddWithValue("@Salt", salt);
                         cmd.ExecuteNonQuery();
