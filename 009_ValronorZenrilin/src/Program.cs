@@ -14,7 +14,7 @@ namespace Valronor.Zenrilin
         /// </summary>
         static void Main(string[] args)
         {
-            string hostname = RegistryEndpointOperations.GetZenrilinConnectionInformation().Hostname ?? "localhost";
+            string hostname = RegistryEndpointOperations.GetZenrilinConnectionInformation().Hostname;
             BasicHttpBinding binding = new BasicHttpBinding() { MaxReceivedMessageSize = int.MaxValue, ReaderQuotas = XmlDictionaryReaderQuotas.Max };
 
             ServiceHost coreHost = new ServiceHost(typeof(ZenrilinCoreAPI));
