@@ -1,9 +1,11 @@
+using Valronor.Zenrilin;
+
 namespace Valronor.Uranus.ZenrilinCoreServiceReference {
     #region Module Valronor.Uranus.ZenrilinCoreServiceReference
 	
     [System.Diagnostics.DebuggerStepThrough]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    public class ZenrilinCoreAPIClient : System.ServiceModel.ClientBase<Valronor.Uranus.ZenrilinCoreServiceReference.IZenrilinCoreAPI>, Valronor.Uranus.ZenrilinCoreServiceReference.IZenrilinCoreAPI
+    public class ZenrilinCoreAPIClient : System.ServiceModel.ClientBase<Valronor.Zenrilin.IZenrilinCoreAPI>, Valronor.Zenrilin.IZenrilinCoreAPI
     {
         public ZenrilinCoreAPIClient()
         {

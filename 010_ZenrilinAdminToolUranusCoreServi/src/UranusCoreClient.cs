@@ -1,4 +1,227 @@
+using AlmeRa;
+
 namespace Zenrilin.AdminTool.UranusCoreServiceReference {
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="UranusCoreServiceReference.UranusCore")]
+    public interface UranusCore {
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/UranusCore/CreateSession", ReplyAction="http://tempuri.org/UranusCore/CreateSessionResponse")]
+        JALVIBEXAuthResponse CreateSession(AuthRequestInfo authRequestInfo);
+        
+        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/UranusCore/CreateSession", ReplyAction="http://tempuri.org/UranusCore/CreateSessionResponse")]
+        System.IAsyncResult BeginCreateSession(AuthRequestInfo authRequestInfo, System.AsyncCallback callback, object asyncState);
+        
+        JALVIBEXAuthResponse EndCreateSession(System.IAsyncResult result);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/UranusCore/EndSession", ReplyAction="http://tempuri.org/UranusCore/EndSessionResponse")]
+        JALVIBEXResponseBase EndSession(string sessionKey);
+        
+        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/UranusCore/EndSession", ReplyAction="http://tempuri.org/UranusCore/EndSessionResponse")]
+        System.IAsyncResult BeginEndSession(string sessionKey, System.AsyncCallback callback, object asyncState);
+        
+        JALVIBEXResponseBase EndEndSession(System.IAsyncResult result);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/UranusCore/RegisterPerson", ReplyAction="http://tempuri.org/UranusCore/RegisterPersonResponse")]
+        JALVIBEXResponse RegisterPerson(string sessionKey, string personID);
+        
+        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/UranusCore/RegisterPerson", ReplyAction="http://tempuri.org/UranusCore/RegisterPersonResponse")]
+        System.IAsyncResult BeginRegisterPerson(string sessionKey, string personID, System.AsyncCallback callback, object asyncState);
+        
+        JALVIBEXResponse EndRegisterPerson(System.IAsyncResult result);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/UranusCore/UnregisterPerson", ReplyAction="http://tempuri.org/UranusCore/UnregisterPersonResponse")]
+        JALVIBEXResponse UnregisterPerson(string sessionKey, string personID);
+        
+        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/UranusCore/UnregisterPerson", ReplyAction="http://tempuri.org/UranusCore/UnregisterPersonResponse")]
+        System.IAsyncResult BeginUnregisterPerson(string sessionKey, string personID, System.AsyncCallback callback, object asyncState);
+        
+        JALVIBEXResponse EndUnregisterPerson(System.IAsyncResult result);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/UranusCore/Search", ReplyAction="http://tempuri.org/UranusCore/SearchResponse")]
+        JALVIBEXResponse Search();
+        
+        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/UranusCore/Search", ReplyAction="http://tempuri.org/UranusCore/SearchResponse")]
+        System.IAsyncResult BeginSearch(System.AsyncCallback callback, object asyncState);
+        
+        JALVIBEXResponse EndSearch(System.IAsyncResult result);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/UranusCore/SearchEx", ReplyAction="http://tempuri.org/UranusCore/SearchExResponse")]
+        JALVIBEXResponse SearchEx(string appToken, string personID, bool showGUI, int timeout);
+        
+        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/UranusCore/SearchEx", ReplyAction="http://tempuri.org/UranusCore/SearchExResponse")]
+        System.IAsyncResult BeginSearchEx(string appToken, string personID, bool showGUI, int timeout, System.AsyncCallback callback, object asyncState);
+        
+        JALVIBEXResponse EndSearchEx(System.IAsyncResult result);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/UranusCore/CancelSearch", ReplyAction="http://tempuri.org/UranusCore/CancelSearchResponse")]
+        JALVIBEXResponse CancelSearch(string appToken);
+        
+        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/UranusCore/CancelSearch", ReplyAction="http://tempuri.org/UranusCore/CancelSearchResponse")]
+        System.IAsyncResult BeginCancelSearch(string appToken, System.AsyncCallback callback, object asyncState);
+        
+        JALVIBEXResponse EndCancelSearch(System.IAsyncResult result);
+        
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/UranusCore/GetRegisteredPersons", ReplyAction="http://tempuri.org/UranusCore/GetRegisteredPersonsResponse")]
+        JALVIBEXInfoResponse GetRegisteredPersons(int startIndex, int numberOfPersons);
+        
+        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/UranusCore/GetRegisteredPersons", ReplyAction="http://tempuri.org/UranusCore/GetRegisteredPersonsResponse")]
+        System.IAsyncResult BeginGetRegisteredPersons(int startIndex, int numberOfPersons, System.AsyncCallback callback, object asyncState);
+        
+        JALVIBEXInfoResponse EndGetRegisteredPersons(System.IAsyncResult result);
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class CreateSessionCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public CreateSessionCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        public JALVIBEXAuthResponse Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((JALVIBEXAuthResponse)(this.results[0]));
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class EndSessionCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public EndSessionCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        public JALVIBEXResponseBase Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((JALVIBEXResponseBase)(this.results[0]));
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class RegisterPersonCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public RegisterPersonCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        public JALVIBEXResponse Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((JALVIBEXResponse)(this.results[0]));
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class UnregisterPersonCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public UnregisterPersonCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        public JALVIBEXResponse Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((JALVIBEXResponse)(this.results[0]));
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class SearchCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public SearchCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        public JALVIBEXResponse Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((JALVIBEXResponse)(this.results[0]));
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class SearchExCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public SearchExCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        public JALVIBEXResponse Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((JALVIBEXResponse)(this.results[0]));
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class CancelSearchCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public CancelSearchCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        public JALVIBEXResponse Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((JALVIBEXResponse)(this.results[0]));
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class GetRegisteredPersonsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        private object[] results;
+        
+        public GetRegisteredPersonsCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+            this.results = results;
+        }
+        
+        public JALVIBEXInfoResponse Result {
+            get {
+                base.RaiseExceptionIfNecessary();
+                return ((JALVIBEXInfoResponse)(this.results[0]));
+            }
+        }
+    }
+    
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public class UranusCoreClient : System.ServiceModel.ClientBase<UranusCore>, UranusCore {
