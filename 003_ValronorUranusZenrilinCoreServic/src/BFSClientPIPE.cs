@@ -86,6 +86,7 @@ namespace Valronor.Uranus
 
         public int StopCapture()
         {
+            finger = null;
             sdk.StopCapture(readerID);
             return 0;
         }
@@ -125,7 +126,8 @@ namespace Valronor.Uranus
         {
             if (e.EventType == BioEventType.READERPLUG)
                 readerID = e.ReaderID;
-            if (e.EventType != BioEventType.IMAGECAPTURED)
+            // Images come to this instance only while it captures; the SDK is shared.
+            if (e.EventType != BioEventType.IMAGECAPTURED || (!searching && finger == null))
                 return;
 
             if (callback != null)
@@ -145,8 +147,9 @@ namespace Valronor.Uranus
         /// </summary>
         private void AddImpression(BiometricImage image)
         {
+            Finger captured = finger;
             byte[] template = sdk.ExtractTemplate(image);
-            Finger duplicated = person.Fingers.FirstOrDefault(x => x.FingerID != finger.FingerID && x.Template != null && sdk.Verify(template, x.Template));
+            Finger duplicated = person.Fingers.FirstOrDefault(x => x.FingerID != captured.FingerID && x.Template != null && sdk.Verify(template, x.Template));
             if (duplicated != null)
             {
                 StopCapture();
@@ -154,17 +157,17 @@ namespace Valronor.Uranus
                 return;
             }
 
-            finger.WSQBuffers.Add(Tngo.RW(image.RawImage, image.Width, image.Height));
-            finger.FingerQuality = sdk.Merge();
-            bool finished = finger.FingerQuality <= FingerQuality.SUFFICIENT || finger.WSQBuffers.Count >= configuration.NumberOfAttemptsToReachQuality;
+            captured.WSQBuffers.Add(Tngo.RW(image.RawImage, image.Width, image.Height));
+            captured.FingerQuality = sdk.Merge();
+            bool finished = captured.FingerQuality <= FingerQuality.SUFFICIENT || captured.WSQBuffers.Count >= configuration.NumberOfAttemptsToReachQuality;
             if (finished)
             {
                 StopCapture();
-                finger.Template = sdk.GetMergedISOTemplate();
-                DeleteFinger(finger.FingerID);
-                person.Fingers.Add(finger);
+                captured.Template = sdk.GetMergedISOTemplate();
+                DeleteFinger(captured.FingerID);
+                person.Fingers.Add(captured);
             }
-            callback.ImageCaptured(finger.FingerQuality, finished, ToBitmap(image));
+            callback.ImageCaptured(captured.FingerQuality, finished, ToBitmap(image));
         }
 
         /// <summary>
