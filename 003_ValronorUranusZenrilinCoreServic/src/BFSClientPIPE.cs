@@ -38,6 +38,7 @@ namespace Valronor.Uranus
             person = new CorePerson();
             callback = null;
             sdk.TerminateMergeProcess();
+            imageCaptured.Reset();
             ended.Reset();
         }
 
@@ -47,9 +48,9 @@ namespace Valronor.Uranus
         /// </summary>
         public CorePerson WaitForProcess(System.Diagnostics.Process gui)
         {
-            while (gui != null && !gui.HasExited && !ended.WaitOne(500))
-            {
-            }
+            while (gui != null && !gui.HasExited)
+                if (ended.WaitOne(500))
+                    return person;
             return ended.WaitOne(0) ? person : null;
         }
 
