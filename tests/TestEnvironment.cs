@@ -15,16 +15,16 @@ namespace Security.Tests
     {
         public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", ".."));
 
-        public static string ProgramPath(string part, string exe)
+        public static string Output(string part)
         {
-            return Path.Combine(Root, part, "bin", "Debug", exe);
+            return Path.Combine(Root, part, "bin", "Debug");
         }
 
         public static Process Start(string part, string exe)
         {
-            var info = new ProcessStartInfo("mono", "\"" + ProgramPath(part, exe) + "\"")
+            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Output(part), exe) + "\"")
             {
-                WorkingDirectory = Path.GetDirectoryName(ProgramPath(part, exe)),
+                WorkingDirectory = Output(part),
                 UseShellExecute = false,
                 RedirectStandardOutput = true
             };

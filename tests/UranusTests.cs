@@ -18,10 +18,7 @@ using Valronor.Zenrilin;
 using Valronor.Zenrilin.ZenrilinAuthServiceReference;
 using Xunit;
 using Zenrilin.AdminTool.UranusCoreServiceReference;
-
-// The Uranus tests run servers on fixed ports and share the reader, the registry and port 22964
-// with the AlmeRa tests, so no two test classes run at once.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
+using BFSGUI.BFSPIPEServiceReference;
 
 namespace Security.Tests
 {
@@ -29,37 +26,14 @@ namespace Security.Tests
     /// A fresh database with person P1 enrolled and user admin (password secret), and the Zenrilin
     /// server running on it.
     /// </summary>
-    public class ZenrilinServerFixture : IDisposable
+    public class ZenrilinServerFixture
     {
-        readonly Process zenrilin;
-
-        public static string Output(string part)
-        {
-            return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../..", part, "bin/Debug"));
-        }
-
-        static Process Start(string file, string arguments, string directory)
-        {
-            return Process.Start(new ProcessStartInfo(file, arguments) { WorkingDirectory = directory, UseShellExecute = false, RedirectStandardOutput = true });
-        }
-
         public ZenrilinServerFixture()
         {
+            TestEnvironment.StartZenrilin();
             Registry.LocalMachine.DeleteSubKeyTree(@"Software\Valronor", false);
-            Directory.CreateDirectory("/usr/share/Valronor/Zenrilin/Data");
-            Assert.True(Start("mono", "CallaRex.exe", Output("002_CallaRex")).WaitForExit(30000));
-            using (var connection = new SQLiteConnection("Data Source=/usr/share/Valronor/Zenrilin/Data/zenrilin_core.db3"))
-            {
-                connection.Open();
-                var command = new SQLiteCommand("INSERT INTO person (PersonID) VALUES (@id)", connection);
-                command.Parameters.AddWithValue("@id", "P1");
-                command.ExecuteNonQuery();
-            }
-
-            zenrilin = Start("mono", "Valronor.Zenrilin.exe", Output("009_ValronorZenrilin"));
-            Task<string> started = Task.Run(() => zenrilin.StandardOutput.ReadLine());
-            Assert.True(started.Wait(30000));
-            Assert.Equal("Zenrilin is running.", started.Result);
+            TestEnvironment.CreateDatabase();
+            ServerModelTests.Query("INSERT INTO person (PersonID) VALUES ('P1')");
             var admin = new ZenrilinAuthUser { PersonID = "admin", Password = "secret" };
             Assert.Equal(ZenrilinAuthReturnCodes.OK, ZenrilinAuthChannelFactory.GetZenrilinAuthInstance().CreateUser(null, admin, new[] { ZenrilinRoles.Administrator }));
         }
@@ -72,9 +46,10 @@ namespace Security.Tests
         {
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\Valronor\Uranus"))
                 key.SetValue("ZenrilinPath", "127.0.0.1");
-            string output = Output("008_UranusWindowsServiceHost");
+            string output = TestEnvironment.Output("008_UranusWindowsServiceHost");
             File.Delete("/tmp/UranusTests.lock");
-            return Start("mono-service", "--no-daemon -l:/tmp/UranusTests.lock -d:" + output + " " + output + "/UranusWindowsServiceHost.exe", output);
+            var info = new ProcessStartInfo("mono-service", "--no-daemon -l:/tmp/UranusTests.lock -d:" + output + " " + output + "/UranusWindowsServiceHost.exe") { WorkingDirectory = output, UseShellExecute = false };
+            return Process.Start(info);
         }
 
         /// <summary>
@@ -107,20 +82,12 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// A channel on BFSGUI's contract: the config that JALVIBEXClientPIPEClient reads names
-        /// its contract, which Mono finds only by loading every type of BFSGUI, WPF ones included.
-        /// The images called back need more than the default quotas.
+        /// BFSGUI's pipe client; the images called back need more than the default quotas.
         /// </summary>
-        public static BFSGUI.BFSPIPEServiceReference.IBFSClientPIPE Pipe(PipeCallback callback)
+        public static JALVIBEXClientPIPEClient Pipe(PipeCallback callback)
         {
             var binding = new NetTcpBinding(SecurityMode.None) { MaxReceivedMessageSize = int.MaxValue, ReaderQuotas = XmlDictionaryReaderQuotas.Max };
-            return DuplexChannelFactory<BFSGUI.BFSPIPEServiceReference.IBFSClientPIPE>.CreateChannel(new InstanceContext(callback), binding, new EndpointAddress("net.tcp://localhost:22963/BFSClientPIPE"));
-        }
-
-        public void Dispose()
-        {
-            zenrilin.Kill();
-            zenrilin.WaitForExit(10000);
+            return new JALVIBEXClientPIPEClient(new InstanceContext(callback), binding, new EndpointAddress("net.tcp://localhost:22963/BFSClientPIPE"));
         }
     }
 
@@ -175,7 +142,7 @@ namespace Security.Tests
                 Assert.Equal(JALVIBEXReturnCodes.OK, ZenrilinServerFixture.UranusCore().GetRegisteredPersons(0, 10).ReturnCode);
                 var pipe = ZenrilinServerFixture.Pipe(new PipeCallback());
                 Assert.Equal(2, pipe.GetMandatoryFingers().Length);
-                ((IClientChannel)pipe).Abort();
+                pipe.Abort();
             }
             finally
             {
@@ -190,7 +157,7 @@ namespace Security.Tests
             try
             {
                 UranusCoreClient client = ZenrilinServerFixture.UranusCore();
-                string reader = ZenrilinServerFixture.Output("008_UranusWindowsServiceHost") + "/FingerprintReader";
+                string reader = TestEnvironment.Output("008_UranusWindowsServiceHost") + "/FingerprintReader";
                 Assert.Equal(new[] { "P1" }, client.GetRegisteredPersons(0, 10).PersonIDs);
                 var zenrilin = new ZenrilinCoreAPIClient(new BasicHttpBinding(), new EndpointAddress("http://localhost:22960/Zenrilin/ZenrilinCoreAPI"));
                 string session = zenrilin.CreateSessionLocally("admin", "secret").SessionKey;
@@ -257,7 +224,7 @@ namespace Security.Tests
                 Assert.Equal(SDKFactory.GetSDKInstance().ExtractTemplate(new BiometricImage { RawImage = image, Width = Size, Height = Size }), captured.Template);
                 Assert.Equal(image, Tngo.WR(captured.WSQBuffers.Single(), Size, Size));
                 Assert.Equal(FingerException.SCAR, person.Fingers[1].FingerException);
-                ((IClientChannel)pipe).Abort();
+                pipe.Abort();
             }
             finally
             {
