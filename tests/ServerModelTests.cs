@@ -101,8 +101,10 @@ namespace Security.Tests
             random.NextBytes(iv);
             random.NextBytes(data);
             byte[] encrypted = AESDataEncryptor.Encrypt(data, key, iv);
+            byte[] kept = (byte[])encrypted.Clone();
             Assert.NotEqual(data, encrypted);
             Assert.Equal(data, AESDataEncryptor.Decrypt(encrypted, key, iv));
+            Assert.Equal(kept, encrypted);
             // Zero padding: a length that is not a multiple of 16 comes back padded.
             Assert.Equal(new byte[] { 1, 2, 3 }.Concat(new byte[13]), AESDataEncryptor.Decrypt(AESDataEncryptor.Encrypt(odd, key, iv), key, iv));
 
@@ -141,6 +143,7 @@ namespace Security.Tests
             Assert.True(server.InitSDK(2));
             Assert.Equal("bob", server.Match(new List<byte[]> { stranger, probe }, database));
             Assert.Null(server.Match(new List<byte[]> { stranger }, database));
+            Assert.Null(server.Match(new List<byte[]> { stranger, null }, database));
         }
 
         [Fact]

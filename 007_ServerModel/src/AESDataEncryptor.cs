@@ -74,14 +74,14 @@ namespace ServerModel
                     ICryptoTransform decryptor = aesAlg.CreateDecryptor(aesAlg.Key, aesAlg.IV);
 
                     // Create the streams used for decryption.
-                    using (MemoryStream ms = new MemoryStream(DataToDecrypt))
+                    using (MemoryStream ms = new MemoryStream())
                     {
                         using (CryptoStream cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Write))
                         {
                             cs.Write(DataToDecrypt, 0, DataToDecrypt.Length);
                             cs.Close();
-                            // ms.ToArray returns the full contents of that backing array, whose
-                            // length equals the input length.
+                            // With zero padding nothing is stripped, so the output is as long as
+                            // the input.
                             data = ms.ToArray();
                         }
                     }

@@ -72,8 +72,8 @@ namespace ServerModel
         /// </summary>
         public bool InitSDK(int nContexts)
         {
-            // The lock together with the isInitialized check runs setup at most once. Later calls
-            // return true without creating contexts.
+            // The lock together with the isInitialized check runs setup until it succeeds once. Later
+            // calls return true without creating contexts.
             lock (sync)
             {
                 if (!isInitialized)
@@ -84,10 +84,6 @@ namespace ServerModel
                     try
                     {
                         biometric.Initialize();
-                        // isInitialized is set before the contexts are created. If context
-                        // creation fails part-way, later calls still return true with a partly
-                        // filled pool.
-                        isInitialized = true;
 
                         for (int k = 0; k < contextsNumber; k++)
                         {
@@ -98,9 +94,13 @@ namespace ServerModel
                             }
                             else
                             {               
+                                // The contexts of a failed setup go; the next call builds the pool anew.
+                                contexts = new ConcurrentBag<GriauleContext>();
                                 return false;
                             }
                         }
+                        // Set once every context exists, so a failed setup is tried again.
+                        isInitialized = true;
                         return true;
                     }
                     catch (FingerprintException)
@@ -204,6 +204,7 @@ namespace ServerModel
                             if (probePtr != IntPtr.Zero)
                             {
                                 Marshal.FreeHGlobal(probePtr);
+                                probePtr = IntPtr.Zero;
                             }
                         }
                     }
