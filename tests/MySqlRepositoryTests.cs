@@ -110,6 +110,7 @@ namespace Security.Tests
             Assert.True(repo.AddClientMachine(new ClientMachine(id, "renamed", "Linux", "64", DateTime.UtcNow)));
             Assert.Equal(machines + 1, repo.GetTotalNumberOfClientMachines());
             Assert.Equal("renamed", Scalar("SELECT ComputerName FROM client_machines WHERE HardwareID=@id", id));
+            Assert.Equal("renamed", repo.GetAllClientMachines().Single(m => m.HardwareID == id).ComputerName);
             Assert.True(repo.DeleteMachine(id));
 
             ClientConfiguration client = repo.LoadConfiguration();

@@ -13,15 +13,18 @@ namespace Valronor.Zenrilin
     {
         GrSDKServer bioSDK;
         static ConcurrentDictionary<string, Dictionary<IntPtr, int>> templatesCache = null;
+        static readonly object cacheLock = new object();
         protected static ConcurrentDictionary<string, Dictionary<IntPtr, int>> Templates
         {
             get
             {
+                lock (cacheLock)
                 if (templatesCache == null)
                 {
+                    // Filled aside and kept once complete, so a failed load is tried again next time.
+                    var cache = new ConcurrentDictionary<string, Dictionary<IntPtr, int>>();
                     try
                     {
-                        templatesCache = new ConcurrentDictionary<string, Dictionary<IntPtr, int>>();
                         ICorePersonRepository repo = DbFactory.GetCorePersonRepositoryInstance();
                         var templates = repo.GetAllTemplates();
                         var personTemp = new Dictionary<IntPtr, int>();
@@ -35,13 +38,15 @@ namespace Valronor.Zenrilin
                                 Marshal.Copy(decryptedTemp, 0, tempPtr, decryptedTemp.Length);
                                 personTemp.Add(tempPtr, decryptedTemp.Length);
                             }
-                            templatesCache.TryAdd(userTemplates.Key, personTemp);
+                            cache.TryAdd(userTemplates.Key, personTemp);
                             personTemp = new Dictionary<IntPtr, int>();
                         }
+                        templatesCache = cache;
                     }
                     catch (Exception ex)
                     {
                         LogEventViewer.WriteToZenrilinLog(ex.ToString());
+                        return cache;
                     }
                 }
                 return templatesCache;
@@ -62,9 +67,10 @@ namespace Valronor.Zenrilin
 
         public static void LoadTemplatesToMemory()
         {
+            lock (cacheLock)
             if (templatesCache == null)
             {
-                templatesCache = new ConcurrentDictionary<string, Dictionary<IntPtr, int>>();
+                var cache = new ConcurrentDictionary<string, Dictionary<IntPtr, int>>();
                 ICorePersonRepository repo = DbFactory.GetCorePersonRepositoryInstance();
 
                 var templates = repo.GetAllTemplates();
@@ -79,9 +85,10 @@ namespace Valronor.Zenrilin
                         Marshal.Copy(decryptedTemp, 0, tempPtr, decryptedTemp.Length);
                         personTemp.Add(tempPtr, decryptedTemp.Length);
                     }
-                    templatesCache.TryAdd(userTemplates.Key, personTemp);
+                    cache.TryAdd(userTemplates.Key, personTemp);
                     personTemp = new Dictionary<IntPtr, int>();
                 }
+                templatesCache = cache;
             }
         }
 
@@ -115,7 +122,10 @@ namespace Valronor.Zenrilin
             var templatesCache = Templates;
             var oneUserCache = new ConcurrentDictionary<string, Dictionary<IntPtr, int>>();
             oneUserCache[personID] = new Dictionary<IntPtr, int>();
-            foreach (var kvp in templatesCache[personID])
+            Dictionary<IntPtr, int> personTemplates;
+            if (!templatesCache.TryGetValue(personID, out personTemplates))
+                return null;
+            foreach (var kvp in personTemplates)
             {
                 oneUserCache[personID].Add(kvp.Key, kvp.Value);
             }

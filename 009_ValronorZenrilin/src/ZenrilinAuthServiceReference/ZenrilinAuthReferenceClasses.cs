@@ -39,7 +39,7 @@ namespace Valronor.Zenrilin.ZenrilinAuthServiceReference {
         INVALID_SESSION = 9,
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
-        EXPIRED_SESSION = 9,
+        EXPIRED_SESSION = 10,
     }
     
     

@@ -269,7 +269,8 @@ namespace Valronor.Zenrilin.DAL.Implementation
         }
 
         /// <summary>
-        /// Returns true when the connection cannot be opened, and also when no row matched.
+        /// Returns false when the connection cannot be opened or the delete fails; true also when no
+        /// row matched.
         /// </summary>
         public bool DeletePerson(string personID)
         {
@@ -281,6 +282,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                     cmd.CommandText = "DELETE FROM person WHERE PersonID=@PersonID";
                     cmd.Parameters.AddWithValue("@PersonID", personID);
                     cmd.ExecuteNonQuery();
+                    return true;
                 }
                 catch(Exception)
                 {
@@ -292,7 +294,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                 }
             }
 
-            return true;
+            return false;
         }
 
         /// <summary>

@@ -163,7 +163,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                         // The fifth argument is parsed from the column text with en-US culture
                         // rules, so stored text must follow that format or the whole listing
                         // returns null.
-                        machineList.Add(new ClientMachine(dataReader["HardwareID"].ToString(), dataReader["ComputerName"].ToString(), dataReader["OperatingSystem"].ToString(), dataReader["ProcessorBits"].ToString(), Convert.ToDateTime(dataReader["machineID"].ToString(), new CultureInfo("en-US", true))));
+                        machineList.Add(new ClientMachine(dataReader["HardwareID"].ToString(), dataReader["ComputerName"].ToString(), dataReader["OperatingSystem"].ToString(), dataReader["ProcessorBits"].ToString(), Convert.ToDateTime(dataReader["LastAccess"].ToString(), new CultureInfo("en-US", true))));
                     }
                     return machineList;
                 }

@@ -323,6 +323,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                         cmd.CommandText = "DELETE FROM person WHERE PersonID=@PersonID";
                         cmd.Parameters.AddWithValue("@PersonID", personID);
                         cmd.ExecuteNonQuery();
+                        return true;
                     }
                 }
                 catch (Exception)
@@ -335,7 +336,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                 }
             }
 
-            return true;
+            return false;
         }
 
         /// <summary>

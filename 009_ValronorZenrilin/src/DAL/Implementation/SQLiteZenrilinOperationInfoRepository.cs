@@ -380,7 +380,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                         {
                             while (reader.Read())
                             {
-                                // The ClientMachine timestamp comes from the machineID column,
+                                // The ClientMachine timestamp comes from the LastAccess column,
                                 // parsed with en-US culture so the result does not depend on the
                                 // server's locale.
                                 toReturn.Add(new ClientMachine(
@@ -388,7 +388,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                                     reader["ComputerName"].ToString(),
                                     reader["OperatingSystem"].ToString(),
                                     reader["ProcessorBits"].ToString(),                                    
-                                    Convert.ToDateTime(reader[@"machineID"].ToString(), new CultureInfo("en-US", true))));
+                                    Convert.ToDateTime(reader[@"LastAccess"].ToString(), new CultureInfo("en-US", true))));
                             }
 
                             return toReturn;
