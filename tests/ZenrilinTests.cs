@@ -82,6 +82,13 @@ namespace Security.Tests
             Assert.Equal(OK, auth.ChangeUserPIN(clerk, User("clerk", "pin2")));
             Assert.Equal(OK, auth.AuthenticateUser(User("clerk", "pin2")));
             Assert.Equal(INVALID_PASSWORD, auth.AuthenticateUser(User("clerk", "pin1")));
+            Assert.Equal(USER_ALLOWED, auth.ChangeUserPIN(admin, User("clerk", "pin3")));
+            Assert.Equal(OK, auth.AuthenticateUser(User("clerk", "pin3")));
+            Assert.Equal(USER_NOT_FOUND, auth.ChangeUserPIN(admin, User("nobody", "pin")));
+            Assert.Equal(new[] { "clerk", "admin" }, ServerModelTests.Query("SELECT ActionOwner FROM audit_log WHERE ActionType = " + (int)ActionType.CHANGED_PASSWORD).Select(r => (string)r[0]));
+            string expired = Guid.NewGuid().ToString();
+            Assert.True(new ZenrilinSessionAPI().CreateSession(new ZenrilinSession(expired, DateTime.UtcNow.AddMinutes(-481), 1, "hw", "clerk")));
+            Assert.Equal(INVALID_SESSION, auth.ChangeUserPIN(expired, User("clerk", "pin4")));
 
             Assert.Equal(OK, auth.ChangeUserRole(admin, User("clerk"), new[] { ZenrilinRoles.Suspended }));
             Assert.Equal(USER_NOT_ALLOWED, auth.IsUserActive("clerk"));
@@ -141,6 +148,17 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void ClientMachinesAreListedWithTheirLastAccess()
+        {
+            var repo = new Valronor.Zenrilin.DAL.Implementation.SQLiteZenrilinOperationInfoRepository();
+            var lastAccess = new DateTime(2026, 12, 1, 15, 30, 0);
+            Assert.True(repo.AddClientMachine(new ClientMachine("00:11:22:33:44:55", "ws1", "Linux", "64", lastAccess)));
+            ClientMachine listed = Assert.Single(repo.GetAllClientMachines());
+            Assert.Equal("ws1", listed.ComputerName);
+            Assert.Equal(lastAccess, listed.LastAccess);
+        }
+
+        [Fact]
         public void EnrolledPeopleAreStoredIdentifiedVerifiedListedAndDeleted()
         {
             var controller = new ZenrilinCoreController();
@@ -165,6 +183,7 @@ namespace Security.Tests
             Assert.Null(controller.FindPerson(probe));
             Assert.Equal("bob", controller.FindPerson(Person("bob", Impression(Template(3)))));
             Assert.Null(controller.FindPerson(Person(null, Template(9))));
+            Assert.Null(new ZenrilinMatching().Verify("nobody", new List<byte[]> { annTemplate }));
 
             Assert.Equal(JALVIBEXReturnCodes.OK, controller.StorePerson(ann, "admin").ReturnCode);
             Assert.Equal(new[] { ActionType.CREATED_USER, ActionType.CREATED_USER, ActionType.UPDATED_USER }, ServerModelTests.AuditedActions());

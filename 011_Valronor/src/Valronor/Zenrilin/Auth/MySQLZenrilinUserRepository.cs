@@ -36,9 +36,11 @@ namespace Valronor.Zenrilin.Auth
         /// <param name="message">Message text.</param>
         private void WriteToLog(string message)
         {
-            EventLog myLog = new EventLog();
-            myLog.Source = "ZenrilinAuth";            
-            myLog.WriteEntry(message, EventLogEntryType.Error);
+            using (EventLog myLog = new EventLog())
+            {
+                myLog.Source = "ZenrilinAuth";            
+                myLog.WriteEntry(message, EventLogEntryType.Error);
+            }
         }
 
         /// <summary>
@@ -88,8 +90,8 @@ namespace Valronor.Zenrilin.Auth
         {
             //generate salt
             byte[] saltBytes = new byte[24];            
-            RNGCryptoServiceProvider RNGCrypto = new RNGCryptoServiceProvider();
-            RNGCrypto.GetNonZeroBytes(saltBytes);
+            using (RNGCryptoServiceProvider RNGCrypto = new RNGCryptoServiceProvider())
+                RNGCrypto.GetNonZeroBytes(saltBytes);
             //convert salt to string
             salt = Convert.ToBase64String(saltBytes);
             //combine salt and password and hash it
@@ -603,7 +605,7 @@ namespace Valronor.Zenrilin.Auth
                     this.CloseConnection();
                 }
             }
-            return roles;
+            return null;
         }
     }
 }

@@ -37,10 +37,12 @@ namespace Valronor.Zenrilin.Auth
 
         private void WriteToLog(string message)
         {
-            EventLog logger = new EventLog();
-            logger.Source = "ZenrilinAuth";
+            using (EventLog logger = new EventLog())
+            {
+                logger.Source = "ZenrilinAuth";
 
-            logger.WriteEntry(message, EventLogEntryType.Error);
+                logger.WriteEntry(message, EventLogEntryType.Error);
+            }
         }
 
         private bool OpenConnection()
@@ -91,10 +93,10 @@ namespace Valronor.Zenrilin.Auth
 
             var saltBytes = new byte[24];
 
-            var provider = new RNGCryptoServiceProvider();
-
-
-            provider.GetNonZeroBytes(saltBytes);
+            using (var provider = new RNGCryptoServiceProvider())
+            {
+                provider.GetNonZeroBytes(saltBytes);
+            }
 
             salt = Convert.ToBase64String(saltBytes);
 
@@ -742,7 +744,7 @@ namespace Valronor.Zenrilin.Auth
             }
 
             
-            return roles;
+            return null;
         }
     }
 

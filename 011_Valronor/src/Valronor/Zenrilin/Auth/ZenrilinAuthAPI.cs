@@ -135,7 +135,7 @@ namespace Valronor.Zenrilin.Auth
             IZenrilinUserRepository userRepository = global::Zenrilin.Auth.DbFactory.GetZenrilinUserRepositoryInstance();
 
             var session = GetSession(sessionKey);            
-            if (session == null || session.IsSearchOnly)
+            if (session == null || session.HasExpired || session.IsSearchOnly)
                 return ZenrilinAuthReturnCodes.INVALID_SESSION;
 
             string requestingUser = null;
@@ -147,10 +147,14 @@ namespace Valronor.Zenrilin.Auth
                 if (adminStatement == ZenrilinAuthReturnCodes.USER_ALLOWED)
                 {                    
                     retVal = userRepository.UpdatePassword(zenrilinUser.PersonID, zenrilinUser.Password);
+                    if (retVal != ZenrilinAuthReturnCodes.OK)
+                        return retVal;
+                    ServerModel.AuditLogWritter.LogPasswordChange(requestingUser, zenrilinUser.PersonID, DateTime.UtcNow.ToString());
                 }
                 return adminStatement;                
             }
             //this is password update for current logged user,
+            requestingUser = session.UserID;
             retVal = userRepository.UpdatePassword(zenrilinUser.PersonID, zenrilinUser.Password);
             if(retVal == ZenrilinAuthReturnCodes.OK)
                 ServerModel.AuditLogWritter.LogPasswordChange(requestingUser, zenrilinUser.PersonID, DateTime.UtcNow.ToString());

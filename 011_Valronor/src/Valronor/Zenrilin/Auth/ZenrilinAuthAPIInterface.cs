@@ -41,7 +41,7 @@ namespace Valronor.Zenrilin.Auth
         [EnumMember] INTERNAL_ERROR = 7,                //internal error       
         [EnumMember] VALID_SESSION = 8,                 //session is valid
         [EnumMember] INVALID_SESSION = 9,               //session is invalid
-        [EnumMember] EXPIRED_SESSION = 9                //session expired
+        [EnumMember] EXPIRED_SESSION = 10               //session expired
     }    
 
     /// <summary>
