@@ -12,9 +12,10 @@ namespace Valronor.tngo
 		public static byte[] RW(byte[] image, int width, int height)
 		{
 			IntPtr outImage = IntPtr.Zero;
+			IntPtr dataIn = IntPtr.Zero;
 			try
 			{
-				IntPtr dataIn = Marshal.AllocCoTaskMem(width * height);
+				dataIn = Marshal.AllocCoTaskMem(width * height);
 				Marshal.Copy(image, 0, dataIn, width * height);
 
 				int outImageSize = 0;
@@ -23,7 +24,6 @@ namespace Valronor.tngo
 				// The output buffer is width*height bytes, the raw image size, so the encoded
 				// result must fit within it.
 				Int32 result = Proxy.aUkOLMnh(dataIn, width, height, 15, outImage, ref outImageSize);
-				Marshal.FreeCoTaskMem(dataIn);
 				if (result != (int)ReturnCodes.SUCCESS)
 				{
 					return null;
@@ -46,6 +46,7 @@ namespace Valronor.tngo
 			{
 				// Runs on every path, and freeing IntPtr.Zero does nothing when allocation never
 				// happened.
+				Marshal.FreeCoTaskMem(dataIn);
 				Marshal.FreeHGlobal(outImage);
 			}
 		}
@@ -55,15 +56,15 @@ namespace Valronor.tngo
 			IntPtr outImage = IntPtr.Zero;
 			int outWidth = 0;
 			int outHeight = 0;
+			IntPtr dataIn = IntPtr.Zero;
 			try
 			{
-				IntPtr dataIn = Marshal.AllocCoTaskMem(image.Length);
+				dataIn = Marshal.AllocCoTaskMem(image.Length);
 				Marshal.Copy(image, 0, dataIn, image.Length);
 
 				int byteSize = width * height * Marshal.SizeOf(typeof(byte));
 				outImage = Marshal.AllocHGlobal(byteSize);
 				Int32 result = Proxy.UmnuOkwkdu(dataIn, image.Length, outImage, ref outWidth, ref outHeight);
-				Marshal.FreeCoTaskMem(dataIn);
 				if (result != (int)ReturnCodes.SUCCESS)
 				{
 					return null;
@@ -82,6 +83,7 @@ namespace Valronor.tngo
 			}
 			finally
 			{
+				Marshal.FreeCoTaskMem(dataIn);
 				Marshal.FreeHGlobal(outImage);
 			}
 		}

@@ -58,8 +58,9 @@ namespace CallaRex
             }
             catch (Exception ex)
             {
-                // Every failure is only printed, so the process still ends normally.
+                // Every failure is printed, and the exit code tells the caller it failed.
                 Console.WriteLine(ex.ToString());
+                Environment.ExitCode = 1;
             }
         }
     }

@@ -9,12 +9,14 @@ namespace AlmeRa
     {
         public static void Send(int portNumber, string message)
         {
-            UdpClient udpClient = new UdpClient();
-            string address = ConfigurationManager.AppSettings["UDPBroadcastAddress"];
-            IPEndPoint endPoint = new IPEndPoint(string.IsNullOrEmpty(address) ? IPAddress.Broadcast : IPAddress.Parse(address), portNumber);
-            byte[] sendBytes = Encoding.ASCII.GetBytes(message);
-            udpClient.Send(sendBytes, sendBytes.Length, endPoint);
-            udpClient.Close();
+            using (UdpClient udpClient = new UdpClient())
+            {
+                string address = ConfigurationManager.AppSettings["UDPBroadcastAddress"];
+                IPEndPoint endPoint = new IPEndPoint(string.IsNullOrEmpty(address) ? IPAddress.Broadcast : IPAddress.Parse(address), portNumber);
+                byte[] sendBytes = Encoding.ASCII.GetBytes(message);
+                udpClient.Send(sendBytes, sendBytes.Length, endPoint);
+                udpClient.Close();
+            }
         }
     }
 }
