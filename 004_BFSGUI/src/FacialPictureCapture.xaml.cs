@@ -69,7 +69,9 @@ namespace BFSGUI
                 // Open document
                 string fileName = dialog.FileName;
                 // A Bitmap built from a path keeps that file open and locked for as long as the
-                // Bitmap lives.
+                // Bitmap lives, so the one loaded before is disposed.
+                if (lastCapturedImage != null)
+                    lastCapturedImage.Dispose();
                 lastCapturedImage = new Bitmap(fileName);
                 // The preview is a BMP re-encoding of the loaded image, not the file itself.
                 pbFacePicture.Source = ImageTypesConverter.ToBitmapImage(lastCapturedImage);

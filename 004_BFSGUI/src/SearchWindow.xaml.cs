@@ -46,6 +46,8 @@ namespace BFSGUI
         void timer_Elapsed(object sender, ElapsedEventArgs e)
         {
             this.timeLeft--;
+            if (this.timeLeft <= 0)
+                this.timer.Stop();
             this.lbTimeout.Dispatcher.Invoke(new Action(() =>
             {
                 this.lbTimeout.Content = String.Format("{0} seconds left", this.timeLeft);

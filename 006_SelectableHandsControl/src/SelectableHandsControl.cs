@@ -189,6 +189,8 @@ namespace SelectableHandsControl
         /// </summary>
         public SelectableHands()
         {
+            // Each control gets its own list rather than the one shared default of the property.
+            CapturedFingers = new List<FINGERID>();
             InitializeComponent();
             fingerState = new Dictionary<FINGERID, FINGERSTATE>();
             mapFingerIDRectangle = new Dictionary<FINGERID, Path>();
@@ -420,12 +422,13 @@ namespace SelectableHandsControl
         }
 
         /// <summary>
-        /// Duplicate IDs are appended as they come, and every listed finger is reset to Captured.
+        /// A finger is listed once, and every listed finger is reset to Captured.
         /// The tick is shown after the repaint. The fingerID must be mapped, or the tick lookup
         /// throws.
         /// </summary>
         public void SetFingerAsCaptured(FINGERID fingerID) {
-            this.CapturedFingers.Add(fingerID);
+            if (!this.CapturedFingers.Contains(fingerID))
+                this.CapturedFingers.Add(fingerID);
 
             foreach (FINGERID fingerIDTemp in this.CapturedFingers)
             {
@@ -437,7 +440,7 @@ namespace SelectableHandsControl
         }
 
         /// <summary>
-        /// Only the first occurrence is removed from CapturedFingers. There is no repaint here, so
+        /// The finger is removed from CapturedFingers. There is no repaint here, so
         /// the old fill stays until the next PaintFingers or the next mouse-leave.
         /// </summary>
         public void RemoveFingerFromCapturedState(FINGERID fingerID)
