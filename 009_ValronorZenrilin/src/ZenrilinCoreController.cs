@@ -356,14 +356,7 @@ namespace Valronor.Zenrilin
         /// </summary>
         private static string VerifyPerson(string personID, List<byte[]> templates)
         {
-            try
-            {
-                return new ZenrilinMatching().Verify(personID, templates);
-            }
-            catch (KeyNotFoundException)
-            {
-                return null;
-            }
+            return new ZenrilinMatching().Verify(personID, templates);
         }
     }
 }
