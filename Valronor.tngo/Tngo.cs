@@ -23,7 +23,7 @@ namespace Valronor.tngo
 				outImage = Marshal.AllocHGlobal(byteSize);
 				// The output buffer is width*height bytes, the raw image size, so the encoded
 				// result must fit within it.
-				Int32 result = Proxy.aUkOLMnh(dataIn, width, height, 15, outImage, ref outImageSize);
+				Int32 result = Proxy.EncodeWSQ(dataIn, width, height, 15, outImage, ref outImageSize);
 				if (result != (int)ReturnCodes.SUCCESS)
 				{
 					return null;
@@ -64,7 +64,7 @@ namespace Valronor.tngo
 
 				int byteSize = width * height * Marshal.SizeOf(typeof(byte));
 				outImage = Marshal.AllocHGlobal(byteSize);
-				Int32 result = Proxy.UmnuOkwkdu(dataIn, image.Length, outImage, ref outWidth, ref outHeight);
+				Int32 result = Proxy.DecodeWSQ(dataIn, image.Length, outImage, ref outWidth, ref outHeight);
 				if (result != (int)ReturnCodes.SUCCESS)
 				{
 					return null;
@@ -101,11 +101,11 @@ namespace Valronor.tngo
 	{
 		#region imports
 
-		[DllImport("tngo.dll")]
-		public static extern Int32 aUkOLMnh(IntPtr image, Int32 width, Int32 height, Int32 rate, [Out] IntPtr outImage, ref Int32 outImageSize);
+		[DllImport("tngo.dll", EntryPoint = "aUkOLMnh")]
+		public static extern Int32 EncodeWSQ(IntPtr image, Int32 width, Int32 height, Int32 rate, [Out] IntPtr outImage, ref Int32 outImageSize);
 
-		[DllImport("tngo.dll")]
-		public static extern Int32 UmnuOkwkdu(IntPtr image, Int32 imageSize, [Out] IntPtr outImage, ref Int32 width, ref Int32 height);
+		[DllImport("tngo.dll", EntryPoint = "UmnuOkwkdu")]
+		public static extern Int32 DecodeWSQ(IntPtr image, Int32 imageSize, [Out] IntPtr outImage, ref Int32 width, ref Int32 height);
 
 		[DllImport("tngo.dll")]
 		public static extern Int32 lOwKewoH(string licTxt, ref UInt32 nClients, ref UInt32 nRegisters);
