@@ -36,7 +36,7 @@ namespace Security.Tests
         public static string CreateDatabase()
         {
             Directory.CreateDirectory("/usr/share/Valronor/Zenrilin/Data");
-            using (Process callaRex = Start("002_CallaRex", "CallaRex.exe"))
+            using (Process callaRex = Start("CallaRex", "CallaRex.exe"))
             {
                 string output = callaRex.StandardOutput.ReadToEnd();
                 Assert.True(callaRex.WaitForExit(60000));
