@@ -49,7 +49,6 @@ namespace CallaRex
                     // The whole resource is read in one call, and casting Length to int caps it
                     // below 2 GB.
                     byte[] buffer = binaryReader.ReadBytes((int)stm.Length);
-                    var curFilePath = Path.GetDirectoryName(current.Location);
 
                     File.WriteAllBytes(sqliteInteropFile, buffer);
                 }
