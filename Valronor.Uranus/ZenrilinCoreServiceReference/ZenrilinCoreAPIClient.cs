@@ -1,8 +1,6 @@
 using Valronor.Zenrilin;
 
 namespace Valronor.Uranus.ZenrilinCoreServiceReference {
-    #region Module Valronor.Uranus.ZenrilinCoreServiceReference
-	
     [System.Diagnostics.DebuggerStepThrough]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public class ZenrilinCoreAPIClient : System.ServiceModel.ClientBase<Valronor.Zenrilin.IZenrilinCoreAPI>, Valronor.Zenrilin.IZenrilinCoreAPI
@@ -97,6 +95,4 @@ namespace Valronor.Uranus.ZenrilinCoreServiceReference {
             return base.Channel.IsAlive();
         }
     }
-	
-    #endregion Module Valronor.Uranus.ZenrilinCoreServiceReference
 }
