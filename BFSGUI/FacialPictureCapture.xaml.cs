@@ -36,7 +36,7 @@ namespace BFSGUI
             using (MemoryStream streamBitmap = new MemoryStream())
             {
                 image.Save(streamBitmap, System.Drawing.Imaging.ImageFormat.Jpeg);
-                bitmapResult = new Bitmap((System.IO.Stream)streamBitmap);
+                bitmapResult = new Bitmap(streamBitmap);
             }
 
             return bitmapResult;

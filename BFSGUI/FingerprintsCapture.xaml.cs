@@ -85,13 +85,13 @@ namespace BFSGUI
             // ArgumentOutOfRangeException.
             var finger = mandatoryFingers[currentFingerIndex];
             // Invoke runs the body synchronously on the UI thread, and inline when already on it.
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 // The two FINGERID enums are converted by underlying value, so their numbering
                 // must match.
                 Hands.SelectedFinger = (SelectableHands.FINGERID)finger;
                 StartCaptureOnFinger(finger);
-            }));
+            });
         }
 
         /// <summary>
@@ -291,7 +291,7 @@ namespace BFSGUI
         /// <param name="imageBuffer">The fingerprint image buffer.</param>
         public void ImageCaptured(AlmeRa.FingerQuality quality, Boolean status, byte[] imageBuffer)
         {
-            ((MainWindow)App.Current.MainWindow).Dispatcher.Invoke((Action)(() =>
+            ((MainWindow)App.Current.MainWindow).Dispatcher.Invoke(() =>
             {
                 pbFingerprint.Source = ImageTypesConverter.ToBitmapImage(ImageTypesConverter.ToImage(imageBuffer));
                 // Relies on the enum order. With status true, values up to SUFFICIENT accept
@@ -313,7 +313,7 @@ namespace BFSGUI
                     // The finger argument is not read when repeat is true.
                     ShowRectangleMessage(FINGERID.UNKNOWN, true);
                 }
-            }));
+            });
 
         }
 
@@ -324,14 +324,14 @@ namespace BFSGUI
         public void DuplicatedFingersDetected(AlmeRa.FINGERID fingerDuplicated)
         {
             MessageBox.Show("Finger already captured as: " + EnumHelper.GetEnumDescription(fingerDuplicated));
-            ((MainWindow)App.Current.MainWindow).Dispatcher.Invoke((Action)(() =>
+            ((MainWindow)App.Current.MainWindow).Dispatcher.Invoke(() =>
             {
                 // Manual mode makes the operator choose the next finger instead of the sequence
                 // moving on.
                 ManualModeOn = true;
                 ClearUIAfterCaptureFinished();
                 Hands.SelectedFinger = SelectableHands.FINGERID.UNKNOWN;
-            }));
+            });
         }
 
         /// <summary>

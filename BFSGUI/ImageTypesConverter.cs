@@ -22,8 +22,7 @@ namespace BFSGUI
             // The stream is left open because an Image from Image.FromStream needs its stream for
             // the image's whole lifetime.
             MemoryStream ms = new MemoryStream(byteArrayIn);
-            System.Drawing.Image returnImage = Image.FromStream(ms);
-            return returnImage;
+            return Image.FromStream(ms);
         }
 
         /// <summary>
