@@ -152,14 +152,14 @@ namespace AlmeRa
         {
             var registryKey = Registry.LocalMachine.OpenSubKey(BaseKeyPath, RegistryKeyPermissionCheck.ReadWriteSubTree);
 
-            ZenrilinConnectionInformation zbi = new ZenrilinConnectionInformation
+            ZenrilinConnectionInformation connectionInformation = new ZenrilinConnectionInformation
             {
                 Hostname = "localhost",
                 IsSSL = false
             };
 
             if (registryKey == null)
-                SetZenrilinConnectionInformation(zbi);
+                SetZenrilinConnectionInformation(connectionInformation);
         }
 
         public static void InitializeRestDomains()
@@ -216,31 +216,31 @@ namespace AlmeRa
         {
             var registryKey = Registry.LocalMachine.OpenSubKey(BaseKeyPath, RegistryKeyPermissionCheck.ReadWriteSubTree);
 
-            ZenrilinConnectionInformation zbi = new ZenrilinConnectionInformation
+            ZenrilinConnectionInformation connectionInformation = new ZenrilinConnectionInformation
             {
                 Hostname = "localhost",
                 IsSSL = false
             };
 
             if (registryKey == null)
-                return zbi;
+                return connectionInformation;
 
             try
             {
                 string ssl = (string)registryKey.GetValue("ZenrilinSSL");
-                zbi.IsSSL = (ssl == "TRUE" ? true : false);
-                zbi.Hostname = (string)registryKey.GetValue("ZenrilinServerHostname", zbi.Hostname);
+                connectionInformation.IsSSL = (ssl == "TRUE" ? true : false);
+                connectionInformation.Hostname = (string)registryKey.GetValue("ZenrilinServerHostname", connectionInformation.Hostname);
 
-                return zbi;
+                return connectionInformation;
             }
             catch (Exception e)
             {
                 LogEventViewer.WriteToUranusLog("Could not read registry key. Reason: " + e.ToString(), false);
-                return zbi;
+                return connectionInformation;
             }
         }
 
-        public static bool SetZenrilinConnectionInformation(ZenrilinConnectionInformation zbi)
+        public static bool SetZenrilinConnectionInformation(ZenrilinConnectionInformation connectionInformation)
         {
             var registryKey = Registry.LocalMachine.OpenSubKey(BaseKeyPath, RegistryKeyPermissionCheck.ReadWriteSubTree);
 
@@ -256,8 +256,8 @@ namespace AlmeRa
 
             try
             {
-                registryKey.SetValue("ZenrilinSSL", zbi.IsSSL ? "TRUE" : "FALSE", RegistryValueKind.String);
-                registryKey.SetValue("ZenrilinServerHostname", zbi.Hostname, RegistryValueKind.String);
+                registryKey.SetValue("ZenrilinSSL", connectionInformation.IsSSL ? "TRUE" : "FALSE", RegistryValueKind.String);
+                registryKey.SetValue("ZenrilinServerHostname", connectionInformation.Hostname, RegistryValueKind.String);
 
                 return true;
             }
@@ -281,20 +281,20 @@ namespace AlmeRa
             {
                 string storeLocationString = (string)registryKey.GetValue("ZenrilinCertStoreLocation");
                 string storeNameString = (string)registryKey.GetValue("ZenrilinCertStoreName");
-                string tempString = (string)registryKey.GetValue("ZenrilinCertThumbprint");
+                string thumbprint = (string)registryKey.GetValue("ZenrilinCertThumbprint");
                 string commonName = (string)registryKey.GetValue("ZenrilinServerHostname");
 
-                StoreLocation tempStoreLocation = StoreLocation.LocalMachine;
-                StoreName tempStoreName = StoreName.Root;
+                StoreLocation storeLocation = StoreLocation.LocalMachine;
+                StoreName storeName = StoreName.Root;
 
-                Enum.TryParse(storeLocationString, out tempStoreLocation);
-                Enum.TryParse(storeNameString, out tempStoreName);
+                Enum.TryParse(storeLocationString, out storeLocation);
+                Enum.TryParse(storeNameString, out storeName);
 
                 return new CertificateInformation
                 {
-                    StoreLocation = tempStoreLocation,
-                    StoreName = tempStoreName,
-                    ThumbPrint = tempString
+                    StoreLocation = storeLocation,
+                    StoreName = storeName,
+                    ThumbPrint = thumbprint
                 };
             }
             catch (Exception e)

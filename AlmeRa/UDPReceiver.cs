@@ -13,17 +13,17 @@ namespace AlmeRa
             UdpClient udpClient = new UdpClient(22964);
             try
             {
-                var task = udpClient.BeginReceive(null, null);
+                var asyncResult = udpClient.BeginReceive(null, null);
 
-                task.AsyncWaitHandle.WaitOne(waitTime);
-                if (task.IsCompleted)
+                asyncResult.AsyncWaitHandle.WaitOne(waitTime);
+                if (asyncResult.IsCompleted)
                 {
                     try
                     {
                         IPEndPoint ipEndpoint = null;
-                        byte[] result = udpClient.EndReceive(task, ref ipEndpoint);
-                        string s = Encoding.ASCII.GetString(result);
-                        if (s == "6D3CB68B-EF80-4C65-A17C-AC66FFC34913")
+                        byte[] result = udpClient.EndReceive(asyncResult, ref ipEndpoint);
+                        string message = Encoding.ASCII.GetString(result);
+                        if (message == "6D3CB68B-EF80-4C65-A17C-AC66FFC34913")
                         {
                             return ipEndpoint.Address.ToString();
                         }
