@@ -97,14 +97,12 @@ namespace ServerModel
 
         public static byte[] Encrypt(byte[] dataToEncrypt, byte[] key, byte[] IV)
         {
-            byte[] encrypted = AESEncrypt(dataToEncrypt,key,IV);
-            return encrypted;
+            return AESEncrypt(dataToEncrypt,key,IV);
         }
 
         public static byte[] Decrypt(byte[] dataToDecrypt, byte[] key, byte[] IV)
         {
-            byte[] decrypted = AESDecrypt(dataToDecrypt, key, IV);
-            return decrypted;
+            return AESDecrypt(dataToDecrypt, key, IV);
         }
     }
 

@@ -59,8 +59,7 @@ namespace ServerModel
         {
             using (var rsa = new RSACryptoServiceProvider())
             {
-                byte[] encryptedData = RSAEncrypt(dataToEncrypt, key, false);
-                return encryptedData;
+                return RSAEncrypt(dataToEncrypt, key, false);
             }
         }
 
@@ -68,8 +67,7 @@ namespace ServerModel
         {
             using (var rsa = new RSACryptoServiceProvider())
             {
-                byte[] decryptedData = RSADecrypt(dataToDecrypt, key, false);
-                return decryptedData;
+                return RSADecrypt(dataToDecrypt, key, false);
             }
         }
 
