@@ -46,7 +46,7 @@ namespace Security.Tests
         {
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\Valronor\Uranus"))
                 key.SetValue("ZenrilinPath", "127.0.0.1");
-            string output = TestEnvironment.Output("008_UranusWindowsServiceHost");
+            string output = TestEnvironment.Output("UranusWindowsServiceHost");
             File.Delete("/tmp/UranusTests.lock");
             var info = new ProcessStartInfo("mono-service", "--no-daemon -l:/tmp/UranusTests.lock -d:" + output + " " + output + "/UranusWindowsServiceHost.exe") { WorkingDirectory = output, UseShellExecute = false };
             return Process.Start(info);
@@ -157,7 +157,7 @@ namespace Security.Tests
             try
             {
                 UranusCoreClient client = ZenrilinServerFixture.UranusCore();
-                string reader = TestEnvironment.Output("008_UranusWindowsServiceHost") + "/FingerprintReader";
+                string reader = TestEnvironment.Output("UranusWindowsServiceHost") + "/FingerprintReader";
                 Assert.Equal(new[] { "P1" }, client.GetRegisteredPersons(0, 10).PersonIDs);
                 var zenrilin = new ZenrilinCoreAPIClient(new BasicHttpBinding(), new EndpointAddress("http://localhost:22960/Zenrilin/ZenrilinCoreAPI"));
                 string session = zenrilin.CreateSessionLocally("admin", "secret").SessionKey;
