@@ -53,7 +53,7 @@ namespace Security.Tests
                 return;
             CreateDatabase();
             AlmeRa.RegistryEndpointOperations.SetZenrilinConnectionInformation(new AlmeRa.ZenrilinConnectionInformation { Hostname = "localhost", IsSSL = false });
-            zenrilin = Start("009_ValronorZenrilin", "Valronor.Zenrilin.exe");
+            zenrilin = Start("Valronor.Zenrilin", "Valronor.Zenrilin.exe");
             AppDomain.CurrentDomain.ProcessExit += (s, e) => zenrilin.Kill();
             AppDomain.CurrentDomain.DomainUnload += (s, e) => zenrilin.Kill();
             Assert.Equal("Zenrilin is running.", zenrilin.StandardOutput.ReadLine());
