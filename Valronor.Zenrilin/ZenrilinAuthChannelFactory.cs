@@ -104,8 +104,7 @@ namespace Valronor.Zenrilin
         public static ZenrilinAuthAPIClient GetZenrilinAuthInstance()
         {
             AlmeRa.ZenrilinConnectionInformation zenrilinConInfo = AlmeRa.RegistryEndpointOperations.GetZenrilinConnectionInformation();
-            ZenrilinAuthAPIClient authInstance = CreateZenrilinAuthInstance(zenrilinConInfo.IsSSL);
-            return authInstance;
+            return CreateZenrilinAuthInstance(zenrilinConInfo.IsSSL);
         }
     }
 }

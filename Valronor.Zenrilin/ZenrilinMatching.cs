@@ -27,19 +27,19 @@ namespace Valronor.Zenrilin
                     {
                         ICorePersonRepository repo = DbFactory.GetCorePersonRepositoryInstance();
                         var templates = repo.GetAllTemplates();
-                        var personTemp = new Dictionary<IntPtr, int>();
+                        var personTemplates = new Dictionary<IntPtr, int>();
                         foreach (var userTemplates in templates)
                         {
-                            foreach (var temp in userTemplates.Value)
+                            foreach (var template in userTemplates.Value)
                             {
-                                var decryptedTemp = ZenrilinEncryptionHelper.GetDecryptedVersion(temp);
+                                var decryptedTemplate = ZenrilinEncryptionHelper.GetDecryptedVersion(template);
 
-                                IntPtr tempPtr = Marshal.AllocHGlobal(decryptedTemp.Length);
-                                Marshal.Copy(decryptedTemp, 0, tempPtr, decryptedTemp.Length);
-                                personTemp.Add(tempPtr, decryptedTemp.Length);
+                                IntPtr templatePtr = Marshal.AllocHGlobal(decryptedTemplate.Length);
+                                Marshal.Copy(decryptedTemplate, 0, templatePtr, decryptedTemplate.Length);
+                                personTemplates.Add(templatePtr, decryptedTemplate.Length);
                             }
-                            cache.TryAdd(userTemplates.Key, personTemp);
-                            personTemp = new Dictionary<IntPtr, int>();
+                            cache.TryAdd(userTemplates.Key, personTemplates);
+                            personTemplates = new Dictionary<IntPtr, int>();
                         }
                         templatesCache = cache;
                     }
@@ -74,19 +74,19 @@ namespace Valronor.Zenrilin
                 ICorePersonRepository repo = DbFactory.GetCorePersonRepositoryInstance();
 
                 var templates = repo.GetAllTemplates();
-                var personTemp = new Dictionary<IntPtr, int>();
+                var personTemplates = new Dictionary<IntPtr, int>();
                 foreach (var userTemplates in templates)
                 {
-                    foreach (var temp in userTemplates.Value)
+                    foreach (var template in userTemplates.Value)
                     {
-                        var decryptedTemp = ZenrilinEncryptionHelper.GetDecryptedVersion(temp);
+                        var decryptedTemplate = ZenrilinEncryptionHelper.GetDecryptedVersion(template);
 
-                        IntPtr tempPtr = Marshal.AllocHGlobal(decryptedTemp.Length);
-                        Marshal.Copy(decryptedTemp, 0, tempPtr, decryptedTemp.Length);
-                        personTemp.Add(tempPtr, decryptedTemp.Length);
+                        IntPtr templatePtr = Marshal.AllocHGlobal(decryptedTemplate.Length);
+                        Marshal.Copy(decryptedTemplate, 0, templatePtr, decryptedTemplate.Length);
+                        personTemplates.Add(templatePtr, decryptedTemplate.Length);
                     }
-                    cache.TryAdd(userTemplates.Key, personTemp);
-                    personTemp = new Dictionary<IntPtr, int>();
+                    cache.TryAdd(userTemplates.Key, personTemplates);
+                    personTemplates = new Dictionary<IntPtr, int>();
                 }
                 templatesCache = cache;
             }
@@ -95,11 +95,11 @@ namespace Valronor.Zenrilin
         public static void AddNewPersonToCache(string personID, List<byte[]> templates)
         {
             Dictionary<IntPtr, int> personTemplates = new Dictionary<IntPtr, int>();
-            foreach (var temp in templates)
+            foreach (var template in templates)
             { 
-                IntPtr tempPtr = Marshal.AllocHGlobal(temp.Length);
-                Marshal.Copy(temp, 0, tempPtr, temp.Length);
-                personTemplates.Add(tempPtr, temp.Length); 
+                IntPtr templatePtr = Marshal.AllocHGlobal(template.Length);
+                Marshal.Copy(template, 0, templatePtr, template.Length);
+                personTemplates.Add(templatePtr, template.Length); 
             }
             RemovePerson(personID);
             Templates.TryAdd(personID, personTemplates);
@@ -113,17 +113,15 @@ namespace Valronor.Zenrilin
 
         public string Search(List<byte[]> templates)
         {
-            var templatesCache = Templates;
-            return bioSDK.Match(templates, templatesCache);
+            return bioSDK.Match(templates, Templates);
         }
 
         public string Verify(string personID, List<byte[]> templates)
         {
-            var templatesCache = Templates;
             var oneUserCache = new ConcurrentDictionary<string, Dictionary<IntPtr, int>>();
             oneUserCache[personID] = new Dictionary<IntPtr, int>();
             Dictionary<IntPtr, int> personTemplates;
-            if (!templatesCache.TryGetValue(personID, out personTemplates))
+            if (!Templates.TryGetValue(personID, out personTemplates))
                 return null;
             foreach (var kvp in personTemplates)
             {

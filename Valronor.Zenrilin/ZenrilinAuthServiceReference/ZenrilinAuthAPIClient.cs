@@ -1,6 +1,4 @@
 namespace Valronor.Zenrilin.ZenrilinAuthServiceReference {
-    #region Module Valronor.Zenrilin.ZenrilinAuthServiceReference
-
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
     [System.Runtime.Serialization.DataContractAttribute(Name="ZenrilinAuthUser", Namespace="http://schemas.datacontract.org/2004/07/Valronor.Zenrilin.Auth")]
@@ -75,6 +73,4 @@ namespace Valronor.Zenrilin.ZenrilinAuthServiceReference {
             return base.Channel.GetAllUsers();
         }
     }
-
-    #endregion Module Valronor.Zenrilin.ZenrilinAuthServiceReference
 }

@@ -82,10 +82,10 @@ namespace Valronor.Zenrilin.DAL.Implementation
             MySqlCommand cmd_fpimage;
             MySqlCommand cmd_delete;
             MySqlTransaction tran;
-            long mysqlid;
-            int currenctFingerIndex;
-            Dictionary<FINGERID, string> tptFIles;
-            Dictionary<FINGERID, List<string>> tifFiles;
+            long fingerID;
+            int currentImageIndex;
+            Dictionary<FINGERID, string> tptFiles;
+            Dictionary<FINGERID, List<string>> imageFiles;
 
             if (this.OpenConnection())
             {
@@ -111,8 +111,8 @@ namespace Valronor.Zenrilin.DAL.Implementation
                     cmd.ExecuteNonQuery();
                     // Every finger in person.Fingers must have an entry in both dictionaries, or
                     // the lookup throws and the whole save rolls back.
-                    tptFIles = person.GetPathsToTemplates();
-                    tifFiles = person.GetPathsToImages();
+                    tptFiles = person.GetPathsToTemplates();
+                    imageFiles = person.GetPathsToImages();
                     foreach (Finger currentFinger in person.Fingers)
                     {
                         cmd_finger = con.CreateCommand();
@@ -122,13 +122,13 @@ namespace Valronor.Zenrilin.DAL.Implementation
                         cmd_finger.Parameters.AddWithValue("@FingerPosition", (int)currentFinger.FingerID);
                         cmd_finger.Parameters.AddWithValue("@FingerQuality", (int)currentFinger.FingerQuality);
                         cmd_finger.Parameters.AddWithValue("@FingerException", (int)currentFinger.FingerException);
-                        cmd_finger.Parameters.AddWithValue("@TptPath", tptFIles[currentFinger.FingerID]);
+                        cmd_finger.Parameters.AddWithValue("@TptPath", tptFiles[currentFinger.FingerID]);
                         cmd_finger.Transaction = tran;
                         cmd_finger.ExecuteNonQuery();
-                        mysqlid = cmd_finger.LastInsertedId;
+                        fingerID = cmd_finger.LastInsertedId;
                         // Images are matched to paths by position, so the image path list for a
                         // finger needs at least as many entries as WSQBuffers has items.
-                        currenctFingerIndex = 0;
+                        currentImageIndex = 0;
                         // Only the count of WSQBuffers is used here; the image bytes themselves
                         // are not stored, only their paths.
                         foreach (byte[] image in currentFinger.WSQBuffers)
@@ -136,11 +136,11 @@ namespace Valronor.Zenrilin.DAL.Implementation
                             cmd_fpimage = con.CreateCommand();
                             cmd_fpimage.CommandText =
                                 @"insert into fpimages (fingerID, FPImagePath) values(@fingerID, @FPImagePath)";
-                            cmd_fpimage.Parameters.AddWithValue("@fingerID", mysqlid);
-                            cmd_fpimage.Parameters.AddWithValue("@FPImagePath", tifFiles[currentFinger.FingerID][currenctFingerIndex]);
+                            cmd_fpimage.Parameters.AddWithValue("@fingerID", fingerID);
+                            cmd_fpimage.Parameters.AddWithValue("@FPImagePath", imageFiles[currentFinger.FingerID][currentImageIndex]);
                             cmd_fpimage.Transaction = tran;
                             cmd_fpimage.ExecuteNonQuery();
-                            currenctFingerIndex++;
+                            currentImageIndex++;
                         }
                     }
 
@@ -211,8 +211,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
         {
             try
             {
-                byte[] image = File.ReadAllBytes(path);
-                return image;
+                return File.ReadAllBytes(path);
             }
             catch (Exception)
             {
@@ -231,7 +230,6 @@ namespace Valronor.Zenrilin.DAL.Implementation
             {
                 try
                 {
-                    byte[] img;
                     string currPersonID;
 
                     var cmd = con.CreateCommand();
@@ -246,8 +244,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                         }
                         // A template file that cannot be read adds null to the list, so consumers
                         // must allow null entries.
-                        img = LoadBinaryFile(reader[@"TptPath"].ToString());
-                        toReturn[currPersonID].Add(img);
+                        toReturn[currPersonID].Add(LoadBinaryFile(reader[@"TptPath"].ToString()));
                     }
 
                     return toReturn;
@@ -308,8 +305,6 @@ namespace Valronor.Zenrilin.DAL.Implementation
             {
                 try
                 {
-                    string currPersonID;
-
                     var cmd = con.CreateCommand();
                     cmd.CommandText = @"SELECT * FROM person LIMIT @startIndex, @length";
                     cmd.Parameters.AddWithValue("@startIndex", startIndex);
@@ -317,8 +312,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                     var reader = cmd.ExecuteReader();
                     while (reader.Read())
                     {
-                        currPersonID = reader[@"PersonID"].ToString();
-                        toReturn.Add(currPersonID);
+                        toReturn.Add(reader[@"PersonID"].ToString());
                     }
 
                     return toReturn;

@@ -71,7 +71,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
         /// </summary>
         public int GetTotalNumberOfRecords()
         {
-            int intTotalNumberOfRecords = -1;
+            int totalNumberOfRecords = -1;
 
             if (OpenConnection() == true)
             {
@@ -79,7 +79,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                 {
                     MySqlCommand command = con.CreateCommand();
                     command.CommandText = "SELECT COUNT(*) from person";
-                    intTotalNumberOfRecords = Convert.ToInt32(command.ExecuteScalar());
+                    totalNumberOfRecords = Convert.ToInt32(command.ExecuteScalar());
                 }
                 catch (Exception )
                 {
@@ -91,7 +91,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                     this.CloseConnection();
                 }
             }
-            return intTotalNumberOfRecords;
+            return totalNumberOfRecords;
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
         /// </summary>
         public int GetTotalNumberOfClientMachines()
         {
-            int intTotalNumberOfRecords = -1;
+            int totalNumberOfClientMachines = -1;
 
             if (OpenConnection() == true)
             {
@@ -108,7 +108,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                 {
                     MySqlCommand command = con.CreateCommand();
                     command.CommandText = "SELECT COUNT(*) from client_machines";
-                    intTotalNumberOfRecords = Convert.ToInt32(command.ExecuteScalar());
+                    totalNumberOfClientMachines = Convert.ToInt32(command.ExecuteScalar());
                 }
                 catch (Exception )
                 {
@@ -120,7 +120,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                     this.CloseConnection();
                 }
             }
-            return intTotalNumberOfRecords;
+            return totalNumberOfClientMachines;
         }
 
         /// <summary>
@@ -343,8 +343,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                             fingers.Add(FINGERID.LEFT_LITTLE);
                         }
                         int max = Convert.ToInt32(dataReader["maxNumberOfAttemptsToReachQuality"]);
-                        ClientConfiguration config = new ClientConfiguration() { AuthenticationType = type, MandatoryFingers = fingers, NumberOfAttemptsToReachQuality = max };
-                        return config;
+                        return new ClientConfiguration() { AuthenticationType = type, MandatoryFingers = fingers, NumberOfAttemptsToReachQuality = max };
                     }
                 }
                 catch (Exception )
@@ -473,8 +472,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                     // null.
                     while (dataReader.Read())
                     {
-                        ServerConfiguration config = new ServerConfiguration() { SessionDurationInMinutes = Convert.ToInt32(dataReader["sessionDurationInMinutes"]), SaveFailedAuthAttemptsImages = (bool)dataReader["saveFailedAuth"] };
-                        return config;
+                        return new ServerConfiguration() { SessionDurationInMinutes = Convert.ToInt32(dataReader["sessionDurationInMinutes"]), SaveFailedAuthAttemptsImages = (bool)dataReader["saveFailedAuth"] };
                     }
                 }
                 catch (Exception )

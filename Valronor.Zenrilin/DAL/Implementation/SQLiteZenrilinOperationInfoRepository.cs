@@ -268,7 +268,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
 
         public ClientConfiguration LoadConfiguration()
         {
-            List<FINGERID> mandatoryFIngersList = new List<FINGERID>();
+            List<FINGERID> mandatoryFingersList = new List<FINGERID>();
             if (this.OpenConnection())
             {
                 try
@@ -288,52 +288,52 @@ namespace Valronor.Zenrilin.DAL.Implementation
                                 // Load Mandatory fingers issue
                                 if (Convert.ToInt32(reader["f1"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.LEFT_INDEX);
+                                    mandatoryFingersList.Add(FINGERID.LEFT_INDEX);
                                 }
 
                                 if (Convert.ToInt32(reader["f2"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.LEFT_MIDDLE);
+                                    mandatoryFingersList.Add(FINGERID.LEFT_MIDDLE);
                                 }
 
                                 if (Convert.ToInt32(reader["f3"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.LEFT_RING);
+                                    mandatoryFingersList.Add(FINGERID.LEFT_RING);
                                 }
 
                                 if (Convert.ToInt32(reader["f4"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.LEFT_LITTLE);
+                                    mandatoryFingersList.Add(FINGERID.LEFT_LITTLE);
                                 }
 
                                 if (Convert.ToInt32(reader["f5"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.LEFT_THUMB);
+                                    mandatoryFingersList.Add(FINGERID.LEFT_THUMB);
                                 }
 
                                 if (Convert.ToInt32(reader["f6"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.RIGHT_INDEX);
+                                    mandatoryFingersList.Add(FINGERID.RIGHT_INDEX);
                                 }
 
                                 if (Convert.ToInt32(reader["f7"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.RIGHT_MIDDLE);
+                                    mandatoryFingersList.Add(FINGERID.RIGHT_MIDDLE);
                                 }
 
                                 if (Convert.ToInt32(reader["f8"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.RIGHT_RING);
+                                    mandatoryFingersList.Add(FINGERID.RIGHT_RING);
                                 }
 
                                 if (Convert.ToInt32(reader["f9"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.RIGHT_LITTLE);
+                                    mandatoryFingersList.Add(FINGERID.RIGHT_LITTLE);
                                 }
 
                                 if (Convert.ToInt32(reader["f10"]) == 1)
                                 {
-                                    mandatoryFIngersList.Add(FINGERID.RIGHT_THUMB);
+                                    mandatoryFingersList.Add(FINGERID.RIGHT_THUMB);
                                 }
 
                                 int maxNumberOfAttemptsToReachQuality = Convert.ToInt32(reader["maxNumberOfAttemptsToReachQuality"]);
@@ -341,7 +341,7 @@ namespace Valronor.Zenrilin.DAL.Implementation
                                 return new ClientConfiguration()
                                 {
                                     AuthenticationType = authenticationType,
-                                    MandatoryFingers = mandatoryFIngersList,
+                                    MandatoryFingers = mandatoryFingersList,
                                     NumberOfAttemptsToReachQuality = maxNumberOfAttemptsToReachQuality
                                 };
                             }
