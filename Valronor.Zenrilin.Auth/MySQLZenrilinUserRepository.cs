@@ -352,7 +352,7 @@ namespace Valronor.Zenrilin.Auth
 
             //hash password and include salt
             string salt = null;
-            string recoveredPw = this.HashPassword(newPassword, out salt);
+            string hashedPassword = this.HashPassword(newPassword, out salt);
 
             if (OpenConnection())
             {
@@ -361,7 +361,7 @@ namespace Valronor.Zenrilin.Auth
                     MySqlCommand cmd = con.CreateCommand();                    
                     cmd.CommandText = "UPDATE users SET Password = @Password, Salt = @Salt WHERE PersonID=@personID";
                     cmd.Parameters.AddWithValue("@PersonID", personID);
-                    cmd.Parameters.AddWithValue("@Password", recoveredPw);
+                    cmd.Parameters.AddWithValue("@Password", hashedPassword);
                     cmd.Parameters.AddWithValue("@Salt", salt);
                     cmd.ExecuteNonQuery();
                     return ZenrilinAuthReturnCodes.OK;
@@ -457,7 +457,7 @@ namespace Valronor.Zenrilin.Auth
         {            
             MySqlCommand query;
             string key;
-            Dictionary<string, List<ZenrilinRoles>> user_adminPairs = new Dictionary<string, List<ZenrilinRoles>>();
+            Dictionary<string, List<ZenrilinRoles>> userRoles = new Dictionary<string, List<ZenrilinRoles>>();
             if (OpenConnection())
             {
                 try
@@ -472,12 +472,12 @@ namespace Valronor.Zenrilin.Auth
                         while (reader.Read())
                         {
                             key = reader["user_id"].ToString();
-                            if (!user_adminPairs.ContainsKey(key))
-                                user_adminPairs.Add(key, new List<ZenrilinRoles>());
-                            user_adminPairs[key].Add((ZenrilinRoles)reader["role_id"]);
+                            if (!userRoles.ContainsKey(key))
+                                userRoles.Add(key, new List<ZenrilinRoles>());
+                            userRoles[key].Add((ZenrilinRoles)reader["role_id"]);
 
                         }
-                        foreach(var kvp in user_adminPairs)
+                        foreach(var kvp in userRoles)
                         {
                             if (kvp.Value.Contains(ZenrilinRoles.Administrator) && !kvp.Value.Contains(ZenrilinRoles.Suspended))
                                 return ZenrilinAuthReturnCodes.ADMIN_IS_SET;

@@ -428,7 +428,7 @@ namespace Valronor.Zenrilin.Auth
             }
 
             string salt = null;
-            var directPassword = this.HashPassword(newPassword, out salt);
+            var hashedPassword = this.HashPassword(newPassword, out salt);
 
 
             if (OpenConnection() == true)
@@ -439,7 +439,7 @@ namespace Valronor.Zenrilin.Auth
                     {
                         cmd.CommandText = "UPDATE users SET Password = @Password, Salt = @Salt WHERE PersonID=@personID";
                         cmd.Parameters.AddWithValue("@personID", personID);
-                        cmd.Parameters.AddWithValue("@Password", directPassword);
+                        cmd.Parameters.AddWithValue("@Password", hashedPassword);
                         cmd.Parameters.AddWithValue("@Salt", salt);
                         cmd.ExecuteNonQuery();
 

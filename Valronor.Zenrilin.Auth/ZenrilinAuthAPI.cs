@@ -235,8 +235,7 @@ namespace Valronor.Zenrilin.Auth
         public ZenrilinAuthReturnCodes UserExists(string personID)
         {
             IZenrilinUserRepository userRepository = global::Zenrilin.Auth.DbFactory.GetZenrilinUserRepositoryInstance();
-            ZenrilinAuthReturnCodes ret = userRepository.CheckIfUserExistsOnZenrilinAuth(personID);
-            return ret;
+            return userRepository.CheckIfUserExistsOnZenrilinAuth(personID);
         }
     }
 }
