@@ -42,7 +42,7 @@ namespace SelectableHandsControl
 
         private Dictionary<FINGERID, FINGERSTATE> fingerState;
 
-        private Dictionary<FINGERID, Path> mapFingerIDRectangle;
+        private Dictionary<FINGERID, Path> mapFingerIDPath;
         private Dictionary<FINGERID, Image> mapFingerIDTick;
         private Dictionary<FINGERID, Image> mapFingerIDTickMand;
         private Dictionary<FINGERID, Viewbox> mapFingerIDMandatorySign;
@@ -167,7 +167,7 @@ namespace SelectableHandsControl
             set
             {
                 _isClickOnFingersEnabled = value;
-                foreach (KeyValuePair<FINGERID, Path> entry in mapFingerIDRectangle)
+                foreach (KeyValuePair<FINGERID, Path> entry in mapFingerIDPath)
                 {
                     entry.Value.IsHitTestVisible = value;
                 }
@@ -184,7 +184,7 @@ namespace SelectableHandsControl
         /// <summary>
         /// The order matters. fingerState must exist before MandatoryFingers is assigned, because
         /// its setter writes into it. The setter's PaintFingers runs harmlessly here because
-        /// mapFingerIDRectangle is still empty. The maps must be filled before
+        /// mapFingerIDPath is still empty. The maps must be filled before
         /// InitializeFingerState, since PaintFingers looks up every mapped finger in fingerState.
         /// </summary>
         public SelectableHands()
@@ -193,7 +193,7 @@ namespace SelectableHandsControl
             CapturedFingers = new List<FINGERID>();
             InitializeComponent();
             fingerState = new Dictionary<FINGERID, FINGERSTATE>();
-            mapFingerIDRectangle = new Dictionary<FINGERID, Path>();
+            mapFingerIDPath = new Dictionary<FINGERID, Path>();
             mapFingerIDTick = new Dictionary<FINGERID, Image>();
             mapFingerIDTickMand = new Dictionary<FINGERID, Image>();
             mapFingerIDMandatorySign = new Dictionary<FINGERID, Viewbox>();
@@ -205,7 +205,7 @@ namespace SelectableHandsControl
         }
 
         private void InitFingersOverEvents() {
-            foreach (KeyValuePair<FINGERID, Path> entry in mapFingerIDRectangle)
+            foreach (KeyValuePair<FINGERID, Path> entry in mapFingerIDPath)
             {
                 entry.Value.MouseEnter += new MouseEventHandler(Value_MouseEnter);
                 entry.Value.MouseLeave += new MouseEventHandler(Value_MouseLeave);
@@ -216,7 +216,7 @@ namespace SelectableHandsControl
         /// A path that is not in the map counts as not selected.
         /// </summary>
         private bool CheckIfPathIsCurrentFinger(Path path) {
-            foreach (KeyValuePair<FINGERID, Path> entry in mapFingerIDRectangle)
+            foreach (KeyValuePair<FINGERID, Path> entry in mapFingerIDPath)
             {
                 if (entry.Value == path)
                 {
@@ -232,7 +232,7 @@ namespace SelectableHandsControl
         /// </summary>
         private bool CheckIfPathStateIsCaptured(Path path)
         {
-            foreach (KeyValuePair<FINGERID, Path> entry in mapFingerIDRectangle)
+            foreach (KeyValuePair<FINGERID, Path> entry in mapFingerIDPath)
             {
                 if (entry.Value == path)
                 {
@@ -245,7 +245,7 @@ namespace SelectableHandsControl
 
         private bool CheckIfPathStateIsMandatory(Path path)
         {
-            foreach (KeyValuePair<FINGERID, Path> entry in mapFingerIDRectangle)
+            foreach (KeyValuePair<FINGERID, Path> entry in mapFingerIDPath)
             {
                 if (entry.Value == path)
                 {
@@ -336,17 +336,17 @@ namespace SelectableHandsControl
 
         private void InitializeMaps() {
 
-            this.mapFingerIDRectangle.Add(FINGERID.LEFT_INDEX, LeftIndex);
-            this.mapFingerIDRectangle.Add(FINGERID.LEFT_LITTLE, LeftLittle);
-            this.mapFingerIDRectangle.Add(FINGERID.LEFT_MIDDLE, LeftMiddle);
-            this.mapFingerIDRectangle.Add(FINGERID.LEFT_RING, LeftRing);
-            this.mapFingerIDRectangle.Add(FINGERID.LEFT_THUMB, LeftThumb);
+            this.mapFingerIDPath.Add(FINGERID.LEFT_INDEX, LeftIndex);
+            this.mapFingerIDPath.Add(FINGERID.LEFT_LITTLE, LeftLittle);
+            this.mapFingerIDPath.Add(FINGERID.LEFT_MIDDLE, LeftMiddle);
+            this.mapFingerIDPath.Add(FINGERID.LEFT_RING, LeftRing);
+            this.mapFingerIDPath.Add(FINGERID.LEFT_THUMB, LeftThumb);
 
-            this.mapFingerIDRectangle.Add(FINGERID.RIGHT_INDEX, RightIndex);
-            this.mapFingerIDRectangle.Add(FINGERID.RIGHT_LITTLE, RightLittle);
-            this.mapFingerIDRectangle.Add(FINGERID.RIGHT_MIDDLE, RightMiddle);
-            this.mapFingerIDRectangle.Add(FINGERID.RIGHT_RING, RightRing);
-            this.mapFingerIDRectangle.Add(FINGERID.RIGHT_THUMB, RightThumb);
+            this.mapFingerIDPath.Add(FINGERID.RIGHT_INDEX, RightIndex);
+            this.mapFingerIDPath.Add(FINGERID.RIGHT_LITTLE, RightLittle);
+            this.mapFingerIDPath.Add(FINGERID.RIGHT_MIDDLE, RightMiddle);
+            this.mapFingerIDPath.Add(FINGERID.RIGHT_RING, RightRing);
+            this.mapFingerIDPath.Add(FINGERID.RIGHT_THUMB, RightThumb);
 
 
             this.mapFingerIDTick.Add(FINGERID.LEFT_INDEX, LeftIndexTick);
@@ -398,7 +398,7 @@ namespace SelectableHandsControl
         /// </summary>
         private void PaintFingers()
         {
-            foreach (KeyValuePair<FINGERID, Path> entry in mapFingerIDRectangle)
+            foreach (KeyValuePair<FINGERID, Path> entry in mapFingerIDPath)
             {
                 if (entry.Key != this.SelectedFinger)
                 {
@@ -481,8 +481,8 @@ namespace SelectableHandsControl
 
             MouseButtonEventArgs eventArg = new MouseButtonEventArgs(Mouse.PrimaryDevice, timeStamp, mouseButton);
             eventArg.RoutedEvent = Control.MouseDownEvent;
-            eventArg.Source = mapFingerIDRectangle[fingerID];
-            mapFingerIDRectangle[fingerID].RaiseEvent(eventArg);    
+            eventArg.Source = mapFingerIDPath[fingerID];
+            mapFingerIDPath[fingerID].RaiseEvent(eventArg);    
         }
 
 
@@ -498,7 +498,7 @@ namespace SelectableHandsControl
             if (HandMode == HANDMODE.Capture) {
                 if (fingerID != FINGERID.UNKNOWN) {                    
                     this.mapFingerIDMandatorySign[fingerID].Visibility = System.Windows.Visibility.Visible;
-                    this.mapFingerIDRectangle[fingerID].Fill = new SolidColorBrush(this.SelectedColor);
+                    this.mapFingerIDPath[fingerID].Fill = new SolidColorBrush(this.SelectedColor);
                 
                 }
 
