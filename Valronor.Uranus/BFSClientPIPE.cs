@@ -158,7 +158,7 @@ namespace Valronor.Uranus
                 return;
             }
 
-            captured.WSQBuffers.Add(Tngo.RW(image.RawImage, image.Width, image.Height));
+            captured.WSQBuffers.Add(Tngo.RawToWSQ(image.RawImage, image.Width, image.Height));
             captured.FingerQuality = sdk.Merge();
             bool finished = captured.FingerQuality <= FingerQuality.SUFFICIENT || captured.WSQBuffers.Count >= configuration.NumberOfAttemptsToReachQuality;
             if (finished)

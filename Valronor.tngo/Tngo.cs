@@ -9,7 +9,7 @@ namespace Valronor.tngo
 	/// </summary>
 	public class Tngo
 	{
-		public static byte[] RW(byte[] image, int width, int height)
+		public static byte[] RawToWSQ(byte[] image, int width, int height)
 		{
 			IntPtr outImage = IntPtr.Zero;
 			IntPtr dataIn = IntPtr.Zero;
@@ -51,7 +51,7 @@ namespace Valronor.tngo
 			}
 		}
 
-		public static byte[] WR(byte[] image, int width, int height)
+		public static byte[] WSQToRaw(byte[] image, int width, int height)
 		{
 			IntPtr outImage = IntPtr.Zero;
 			int outWidth = 0;

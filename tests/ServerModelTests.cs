@@ -150,9 +150,9 @@ namespace Security.Tests
         public void TngoCompressesLosslesslyAndRefusesTheLicence()
         {
             byte[] image = Enumerable.Range(0, 64 * 48).Select(i => (byte)(i % 64 < 20 ? 255 : (i / 64) * 5)).ToArray();
-            byte[] compressed = Tngo.RW(image, 64, 48);
+            byte[] compressed = Tngo.RawToWSQ(image, 64, 48);
             Assert.True(compressed.Length < image.Length);
-            Assert.Equal(image, Tngo.WR(compressed, 64, 48));
+            Assert.Equal(image, Tngo.WSQToRaw(compressed, 64, 48));
 
             uint clients = 0, records = 0;
             Assert.Equal(ReturnCodes.LICENSE_PARSER_ERROR, Tngo.CL("any licence text", ref clients, ref records));

@@ -222,7 +222,7 @@ namespace Security.Tests
                 Finger captured = person.Fingers[0];
                 Assert.Equal(FingerQuality.VERY_GOOD, captured.FingerQuality);
                 Assert.Equal(SDKFactory.GetSDKInstance().ExtractTemplate(new BiometricImage { RawImage = image, Width = Size, Height = Size }), captured.Template);
-                Assert.Equal(image, Tngo.WR(captured.WSQBuffers.Single(), Size, Size));
+                Assert.Equal(image, Tngo.WSQToRaw(captured.WSQBuffers.Single(), Size, Size));
                 Assert.Equal(FingerException.SCAR, person.Fingers[1].FingerException);
                 pipe.Abort();
             }
