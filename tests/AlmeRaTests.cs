@@ -126,7 +126,7 @@ namespace Security.Tests
         {
             DeleteSettings();
             Assert.True(RegistryEndpointOperations.SetZenrilinConnectionInformation(new ZenrilinConnectionInformation { Hostname = "core.example", IsSSL = true }));
-            Assert.True(RegistryEndpointOperations.SetZenrilinAddress("10.0.0.7"));
+            Assert.True(RegistryEndpointOperations.SetZenrilinAddress("127.0.0.1"));
             Assert.True(RegistryEndpointOperations.SetUranusRestAcceptedDomains("a.example;b.example"));
             Assert.True(RegistryEndpointOperations.SetLicenseHash("ABCD"));
             RegistryEndpointOperations.InitializePerformanceParametersInfo();
@@ -135,7 +135,7 @@ namespace Security.Tests
             ZenrilinConnectionInformation connection = RegistryEndpointOperations.GetZenrilinConnectionInformation();
             Assert.Equal("core.example", connection.Hostname);
             Assert.True(connection.IsSSL);
-            Assert.Equal("10.0.0.7", RegistryEndpointOperations.GetZenrilinAddress());
+            Assert.Equal("127.0.0.1", RegistryEndpointOperations.GetZenrilinAddress());
             Assert.Equal("a.example;b.example", RegistryEndpointOperations.GetUranusRestAcceptedDomains());
             Assert.Equal("ABCD", RegistryEndpointOperations.GetLicenseHash());
             Assert.Equal(Environment.ProcessorCount, RegistryEndpointOperations.GetPerformanceParametersInfo());
@@ -160,7 +160,7 @@ namespace Security.Tests
                 Assert.Equal("localhost", connection.Hostname);
                 Assert.False(connection.IsSSL);
                 Assert.Equal(4, RegistryEndpointOperations.GetPerformanceParametersInfo());
-                RegistryEndpointOperations.SetZenrilinAddress("10.0.0.7");
+                RegistryEndpointOperations.SetZenrilinAddress("127.0.0.1");
             }
         }
     }
